@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Each press of key flips target between active and inactive.
+/// </summary>
+public class GameObjectByButton : MonoBehaviour
+{
+    [SerializeField]
+    private KeyCode key = KeyCode.None;
+
+    [SerializeField]
+    private GameObject target = default;
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(key))
+        {
+            bool m_activeZero = target.activeSelf;
+            m_activeZero = !m_activeZero;
+            target.SetActive(m_activeZero);
+        }
+    }
+}

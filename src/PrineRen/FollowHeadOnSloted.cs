@@ -1,0 +1,45 @@
+using FistVR;
+using UnityEngine;
+ 
+namespace PrineRen
+{
+    /// <summary>
+    /// Shows movingGEO while mainObj is in a player quickbelt slot, and shows staticGEO in any
+    /// other slot or when unslotted.
+    /// </summary>
+    public class FollowHeadOnSloted : MonoBehaviour
+    {
+        public FVRPhysicalObject mainObj;
+        public GameObject staticGEO;
+        public GameObject movingGEO;
+        
+        void Start()
+        {
+        }
+         
+        // Update is called once per frame
+        void Update()
+        {
+            if (mainObj.m_quickbeltSlot != null)
+            {
+                // Only reached when m_quickbeltSlot is set, so the QuickbeltSlot accessor is read
+                // only for a slotted object.
+                if (mainObj.QuickbeltSlot.IsPlayer)
+                {
+                    staticGEO.SetActive(false);
+                    movingGEO.SetActive(true);
+                }
+                else
+                {
+                    staticGEO.SetActive(true);
+                    movingGEO.SetActive(false);
+                }
+            }
+            else if (mainObj.m_quickbeltSlot == null)
+            {
+                staticGEO.SetActive(true);
+                movingGEO.SetActive(false);
+            }
+        }
+    }   
+}

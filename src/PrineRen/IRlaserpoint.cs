@@ -1,0 +1,40 @@
+using UnityEngine;
+using FistVR;
+
+namespace PrineRen
+{
+    /// <summary>
+    /// One-shot: places an IR dot where a ray hits, then removes itself.
+    /// </summary>
+    public class IRlaserpoint : MonoBehaviour
+    {
+
+        public GameObject IRpoint;
+
+        public LayerMask lm;
+
+        // Start is called before the first frame update
+        void Start()
+        {
+            RaycastHit hit;
+            // The integer passed after the hit is the distance argument, not the layer mask.
+            Physics.Raycast(transform.localPosition, transform.forward, out hit, (int)lm);
+            if (Vector3.Distance(GM.CurrentPlayerBody.Head.transform.position, hit.point) <= 5000)
+            {
+                // The dot is spawned only when the hit lies within 5000 of the head.
+                Instantiate(IRpoint, hit.point, new Quaternion(0f, 0f, 0f, 0f));
+                Destroy(gameObject);
+            }
+            else
+            {
+                Destroy(gameObject);
+            }
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+    }
+}
