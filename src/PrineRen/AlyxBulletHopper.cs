@@ -248,11 +248,11 @@ namespace PrineRen
                                 AnimG.SetTrigger("Load");
                             }
                             // Autochamber runs on every frame the flag stays set. It uses the
-                            // class at the already decremented count, so indices 0 to
-                            // HopperCapacity - 1 are read.
+                            // class in the slot the round was stored in, one above the already
+                            // decremented count, so indices 1 to HopperCapacity are read.
                             if (chamber)
                             {
-                                Gun.Chamber.Autochamber(curClasses[curNumber]);
+                                Gun.Chamber.Autochamber(curClasses[curNumber + 1]);
                             }
                         }
                     }
@@ -709,7 +709,7 @@ namespace PrineRen
                             }
                             if (chamber)
                             {
-                                Gun.Chamber.Autochamber(curClasses[curNumber]);
+                                Gun.Chamber.Autochamber(curClasses[curNumber + 1]);
                             }
                         }
                     }

@@ -103,13 +103,17 @@ namespace FistVR
         }
 
         /// <summary>
-        /// Puts a fresh live round of class rclass in the chamber.
+        /// Puts a fresh live round of class rclass in the chamber, made at overridePos and held by
+        /// the chamber.
         /// </summary>
         public void SetRound(FireArmRoundClass rclass, Vector3 overridePos, Quaternion overrideRot)
         {
-            m_round = null;
-            IsFull = true;
-            IsSpent = false;
+            FVRFireArmRound round = new GameObject("Round").AddComponent<FVRFireArmRound>();
+            round.RoundClass = rclass;
+            round.transform.position = overridePos;
+            round.transform.rotation = overrideRot;
+            round.transform.SetParent(transform);
+            SetRound(round, false);
         }
 
         /// <summary>
@@ -121,10 +125,15 @@ namespace FistVR
         }
 
         /// <summary>
-        /// Empties the chamber.
+        /// Empties the chamber; the round in it, if any, is let go at EjectionPosition.
         /// </summary>
         public void EjectRound(Vector3 EjectionPosition, Vector3 EjectionVelocity, Vector3 EjectionAngularVelocity, bool ForceCaseLessEject)
         {
+            if (m_round != null)
+            {
+                m_round.transform.SetParent(null);
+                m_round.transform.position = EjectionPosition;
+            }
             m_round = null;
             IsFull = false;
             IsSpent = false;
@@ -150,6 +159,7 @@ namespace FistVR
     public class FVRFireArmRound : MonoBehaviour
     {
         public GameObject BallisticProjectilePrefab;
+        public FireArmRoundClass RoundClass;
     }
 
     public class BallisticProjectile : MonoBehaviour
@@ -390,11 +400,16 @@ namespace FistVR
         public int FireSelectorModeIndex;
 
         /// <summary>
-        /// Fires the round in the chamber, if it is live.
+        /// Fires the round in the chamber, if it is live; the slide then cycles and chambers the
+        /// magazine's next round, if it has one.
         /// </summary>
         public void Fire()
         {
-            Fire(Chamber, transform, true, 1f, -1f);
+            if (Fire(Chamber, transform, true, 1f, -1f) && Magazine != null && Magazine.m_numRounds > 0)
+            {
+                Magazine.m_numRounds--;
+                Chamber.Autochamber(default(FireArmRoundClass));
+            }
         }
 
         /// <summary>
@@ -467,10 +482,20 @@ namespace FistVR
         public int m_fireSelectorMode;
 
         /// <summary>
-        /// Fires the round in the chamber, if it is live.
+        /// Cocked by working the bolt (the host sets it); dropping the hammer uncocks it.
+        /// </summary>
+        public bool m_isHammerCocked;
+
+        /// <summary>
+        /// A cocked hammer falls and fires the round in the chamber, if it is live.
         /// </summary>
         public void DropHammer()
         {
+            if (!m_isHammerCocked)
+            {
+                return;
+            }
+            m_isHammerCocked = false;
             Fire(Chamber, transform, true, 1f, -1f);
         }
 

@@ -38,8 +38,16 @@ namespace FistVR
     /// <summary>
     /// A steel plate that rings when hit.
     /// </summary>
-    public class ReactiveSteelTarget : MonoBehaviour
+    public class ReactiveSteelTarget : MonoBehaviour, IFVRDamageable
     {
+        /// <summary>
+        /// A hit rings the plate.
+        /// </summary>
+        public void Damage(Damage dam)
+        {
+            PlayHitSound(1f);
+        }
+
         /// <summary>
         /// Plays the ring through SM at the plate, at soundMultiplier times full volume.
         /// </summary>

@@ -506,6 +506,11 @@ namespace UnityEngine
                 s_ignored.Remove(pair);
         }
 
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
+        {
+            return s_ignored.Contains(new KeyValuePair<Collider, Collider>(collider1, collider2)) || s_ignored.Contains(new KeyValuePair<Collider, Collider>(collider2, collider1));
+        }
+
         private static List<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
         {
             List<Collider> found = new List<Collider>();
