@@ -33,7 +33,7 @@ namespace PrineRen {
             }
             if (gun.Slide.m_isHeld && grabbing == false && gun.Slide.CurPos == HandgunSlide.SlidePos.Forward) {
                 float a = 0;
-                a = UnityEngine.Random.Range(0, 10);
+                a = UnityEngine.Random.Range(0, 11);
                 if (a > 9) {
                     gun.Fire();
                 }
@@ -45,7 +45,7 @@ namespace PrineRen {
             }
             if (gun.m_isHeld && holding == false && gun.Slide.CurPos == HandgunSlide.SlidePos.Forward) {
                 float b = 0;
-                b = UnityEngine.Random.Range(0, 10);
+                b = UnityEngine.Random.Range(0, 11);
                 if (b > 9) {
                     gun.Fire();
                 }
@@ -56,7 +56,7 @@ namespace PrineRen {
             }
             if (gun.Magazine != null && mag == false && gun.Slide.CurPos == HandgunSlide.SlidePos.Forward) {
                 float c = 0;
-                c = UnityEngine.Random.Range(0, 10);
+                c = UnityEngine.Random.Range(0, 11);
                 if (c > 9) {
                     gun.Fire();
                 }
