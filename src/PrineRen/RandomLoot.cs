@@ -33,14 +33,14 @@ namespace PrineRen
 		private void Start()
 		{
 			 // Random.Range with ints excludes the upper bound, so a small container rolls type 1
-			 // to 4 and a big one rolls 1 to 6.
+			 // to 4 and a big one rolls 1 to 7.
 			 if (!big) 
              { 
                   type = UnityEngine.Random.Range(1, 5);
              } 
              else if (big) 
              { 
-                  type = UnityEngine.Random.Range(1, 7);
+                  type = UnityEngine.Random.Range(1, 8);
              } 
              // The amount is also exclusive of its upper bound: Range(0, 5) gives 0 to 4 items. A
              // roll of 0 leaves the container empty, so it never plays the looting sound.
@@ -425,9 +425,8 @@ namespace PrineRen
 									    IM.GetSpawnerID("23x75mmR_Flash"),
 									    IM.GetSpawnerID("12GaugeShellDragonsBreath")
 								    };
-								    // The exclusive upper bound of 6 picks from the first six
-								    // entries only.
-								    AnvilManager.Run(spawner.SpawnItemsToRayPoint(comps[UnityEngine.Random.Range(0, 6)], point.transform.position));
+								    // Range(0, 7) picks one of the 7 ammunition entries.
+								    AnvilManager.Run(spawner.SpawnItemsToRayPoint(comps[UnityEngine.Random.Range(0, 7)], point.transform.position));
 								    UnityEngine.Object.Destroy(spawner);
 								    amont--;
 								    timer = 2f;
