@@ -109,9 +109,8 @@ namespace PrineRen
 					}
 				}
 			}
-			// This wraps everything above 2 back to 1, so by the time Update ends typenumber is
-			// never 3.
-			if (typenumber > 2)
+			// This wraps everything above 3 back to 1, so the tips cycle 1, 2, 3.
+			if (typenumber > 3)
 			{
 				typenumber = 1;
 			}

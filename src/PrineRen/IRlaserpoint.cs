@@ -17,8 +17,7 @@ namespace PrineRen
         void Start()
         {
             RaycastHit hit;
-            // The integer passed after the hit is the distance argument, not the layer mask.
-            Physics.Raycast(transform.localPosition, transform.forward, out hit, (int)lm);
+            Physics.Raycast(transform.localPosition, transform.forward, out hit, Mathf.Infinity, lm);
             if (Vector3.Distance(GM.CurrentPlayerBody.Head.transform.position, hit.point) <= 5000)
             {
                 // The dot is spawned only when the hit lies within 5000 of the head.
