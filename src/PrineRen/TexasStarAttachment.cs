@@ -33,7 +33,7 @@ namespace PrineRen
     /// A steel plate that comes off its mount when hit by a projectile, melee, or explosive, or
     /// when the stored dam has kinetic damage above 1.
     /// </summary>
-    public class TexasStarB : ReactiveSteelTarget
+    public class TexasStarB : ReactiveSteelTarget, IFVRDamageable
     {
         public FVRFireArmAttachmentInterface interf;
 
