@@ -22,13 +22,6 @@ public class SentryTimersLootTests : Scene
         UpgradeSentry s = Make<UpgradeSentry>();
         foreach (GameObject g in new[] { s.Level1, s.Level2, s.Level3, s.Level1Geo, s.Level2Geo, s.Level3Geo, s.Rev1, s.Rev2, s.Rev3, s.Rev11, s.Rev22, s.Rev33, s.toolboxGeo })
             g.SetActive(false);
-        // Runtime-only ([NonSerialized]) fields start empty in the game.
-        UnityEngine.Object.DestroyImmediate(s.TMM.gameObject);
-        UnityEngine.Object.DestroyImmediate(s.laserMark);
-        UnityEngine.Object.DestroyImmediate(s.sosigLink.gameObject);
-        s.TMM = null;
-        s.laserMark = null;
-        s.sosigLink = null;
         s.LatchingMask = 1 << 10;
         s.BlockingMask = 1;
         return s;

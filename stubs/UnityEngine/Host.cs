@@ -79,13 +79,13 @@ namespace UnityEngine
             Time.s_inFixedStep = true;
             Broadcast("FixedUpdate");
             foreach (IHostLoop loop in Live<IHostLoop>())
-                loop.HostFixedUpdate();
+                Guard(loop.HostFixedUpdate, loop);
             Physics.Simulate(Time.fixedDeltaTime);
             Time.s_inFixedStep = false;
             StartPending();
             Broadcast("Update");
             foreach (IHostLoop loop in Live<IHostLoop>())
-                loop.HostUpdate();
+                Guard(loop.HostUpdate, loop);
             RunInvokes();
             RunCoroutines();
             Broadcast("LateUpdate");
@@ -180,16 +180,8 @@ namespace UnityEngine
                     s_coroutines.Remove(c);
                     continue;
                 }
-                bool more;
-                try
-                {
-                    more = c.Step();
-                }
-                catch (Exception e)
-                {
-                    Log.Add("Exception: " + e.Message);
-                    more = false;
-                }
+                bool more = false;
+                Guard(() => more = c.Step(), c.m_owner);
                 if (!more)
                     s_coroutines.Remove(c);
             }
@@ -284,16 +276,21 @@ namespace UnityEngine
         internal static void Call(object target, string message, object arg = null)
         {
             MethodInfo m = Find(target.GetType(), message, arg != null);
-            if (m == null)
-                return;
+            if (m != null)
+                Guard(() => m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { arg }), target);
+        }
+
+        // What the engine does with an exception from a script: logs it and goes on.
+        private static void Guard(Action action, object target)
+        {
             try
             {
-                m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { arg });
+                action();
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Exception inner = e.InnerException ?? e;
-                Log.Add("Exception: " + inner.GetType().Name + ": " + inner.Message + " in " + target.GetType().Name + "." + message);
+                Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                Log.Add("Exception: " + inner.GetType().Name + ": " + inner.Message + " in " + target.GetType().Name);
             }
         }
 

@@ -171,7 +171,7 @@ namespace UnityEngine
         }
 
         // The body is treated as a solid whose inertia about every axis is its mass.
-        public void AddTorque(Vector3 torque, ForceMode mode)
+        internal void AddTorque(Vector3 torque, ForceMode mode)
         {
             m_pendingAngular += Change(torque, mode);
         }

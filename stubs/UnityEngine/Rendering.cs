@@ -300,7 +300,6 @@ namespace UnityEngine
         private Dictionary<string, float> m_floats = new Dictionary<string, float>();
         private Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
         private Dictionary<int, float> m_weights = new Dictionary<int, float>();
-        private Dictionary<int, AnimatorStateInfo> m_states = new Dictionary<int, AnimatorStateInfo>();
         private Dictionary<AvatarIKGoal, float> m_ikWeights = new Dictionary<AvatarIKGoal, float>();
 
         // The triggers set and not yet consumed by a transition.
@@ -360,17 +359,10 @@ namespace UnityEngine
             return value;
         }
 
+        // No state machine runs here, so every layer is in a plain state.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            AnimatorStateInfo info;
-            m_states.TryGetValue(layerIndex, out info);
-            return info;
-        }
-
-        // The host puts a layer in a state; its behaviours are told by the host.
-        public void SetState(int layerIndex, AnimatorStateInfo info)
-        {
-            m_states[layerIndex] = info;
+            return new AnimatorStateInfo();
         }
     }
 

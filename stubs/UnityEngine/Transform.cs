@@ -52,7 +52,7 @@ namespace UnityEngine
             set { m_localScale = value; }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return ReferenceEquals(m_parent, null) ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
         }
@@ -98,7 +98,7 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 TransformPoint(Vector3 position)
+        internal Vector3 TransformPoint(Vector3 position)
         {
             Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, position);
             return ReferenceEquals(m_parent, null) ? p : m_parent.TransformPoint(p);
@@ -120,12 +120,6 @@ namespace UnityEngine
             return Quaternion.Inverse(rotation) * direction;
         }
 
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 v = m_localRotation * Vector3.Scale(m_localScale, vector);
-            return ReferenceEquals(m_parent, null) ? v : m_parent.TransformVector(v);
-        }
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = ReferenceEquals(m_parent, null) ? vector : m_parent.InverseTransformVector(vector);
@@ -142,7 +136,7 @@ namespace UnityEngine
             Rotate(eulers, Space.Self);
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        private void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self)
@@ -166,11 +160,6 @@ namespace UnityEngine
             Vector3 forward = worldPosition - position;
             if (forward.sqrMagnitude > 0f)
                 rotation = Quaternion.LookRotation(forward, Vector3.up);
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
 
         // A name or a path of names separated by '/', among the children.
