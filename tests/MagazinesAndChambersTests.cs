@@ -11,14 +11,6 @@ public class MagazinesAndChambersTests : Scene
     private const FireArmRoundClass A = FireArmRoundClass.FMJ30_S;
     private const FireArmRoundClass B = FireArmRoundClass._127x108;
 
-    private static FVRFireArmMagazine Mag(params FireArmRoundClass[] rounds)
-    {
-        FVRFireArmMagazine mag = new GameObject("mag").AddComponent<FVRFireArmMagazine>();
-        mag.LoadedRounds = System.Array.ConvertAll(rounds, c => new FVRFireArmMagazine.FVRLoadedRound { LR_Class = c });
-        mag.m_numRounds = rounds.Length;
-        return mag;
-    }
-
     // A pistol with its slide behind the lock point and the given magazine in.
     private static Handgun Pistol(params FireArmRoundClass[] rounds)
     {

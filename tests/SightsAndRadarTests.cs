@@ -132,8 +132,7 @@ public class SightsAndRadarTests : Scene
         gun.Trigger = new GameObject("Trigger").transform;
         gun.Chamber = gun.gameObject.AddComponent<FVRFireArmChamber>();
         gun.Chamber.IsFull = true;
-        gun.LoadMag(new GameObject("Mag").AddComponent<FVRFireArmMagazine>());
-        gun.Magazine.m_numRounds = 2;
+        gun.LoadMag(Mag(0, 0));
         for (int i = 0; i < marks; i++)
             s.marks.Add(new GameObject("Mark"));
         Pitch(s.selector, 30f);

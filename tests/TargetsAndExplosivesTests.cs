@@ -707,14 +707,19 @@ public class TargetsAndExplosivesTests : Scene
         Box(new Vector3(2f, 2f, 0f), new Vector3(0.2f, 4f, 2f), 9);
         a.transform.position = new Vector3(0f, 5f, 0f);
         Turn(a.laddersight, 90f);
-        a.isInSlung = true;
-        Host.Step();
+        CBLauncher l = Launcher();
+        l.SS.m_slungObject = a;
+        a.AttachToMount(l.mount, false);
+        Host.Step(3);
         Assert.True(a.knots.activeSelf);
         Assert.True(a.IsRopeFree);
         Assert.True(a.FakeRopeLength.activeSelf);
         Near(5f, a.FakeRopeLength.transform.localScale.z);
         Near(Vector3.zero, a.currentRopePoint);
-        a.isInSlung = false;
+        // A draw with no power: the launch pushes nothing, and the flight is given below.
+        l.isPulled = true;
+        Host.Step();
+        l.SS.m_slungObject = null;
         a.transform.position = new Vector3(4f, 5f, 0f);
         a.RootRigidbody.velocity = new Vector3(30f, 0f, 0f);
         Host.Step();
@@ -756,12 +761,18 @@ public class TargetsAndExplosivesTests : Scene
     public void CBLauncherDrawsReleasesAndLaunchesTheMountedArrow()
     {
         CBLauncher l = Launcher();
-        FVRFireArmAttachment a = Attachment<FVRFireArmAttachment>("Arrow");
-        Rigidbody rb = a.gameObject.AddComponent<Rigidbody>();
-        rb.useGravity = false;
-        a.transform.position = new Vector3(0f, 0f, 0.5f);
+        MultipleUseArrow a = Arrow();
+        a.laddersight = a.AttachmentInterface.gameObject;
+        Rigidbody rb = a.RootRigidbody;
         l.foretip.position = new Vector3(0f, 0f, 1f);
+        l.SS.m_slungObject = a;
         a.AttachToMount(l.mount, false);
+        Host.Step();
+        Turn(l.typeSwitch, 60f);
+        Host.Step();
+        Turn(l.typeSwitch, 0f);
+        Host.Step();
+        Assert.True(l.he.activeSelf);
         FVRInteractiveObject grip = new GameObject("grip").AddComponent<FVRInteractiveObject>();
         grip.BeginInteraction(Left);
         l.main.BeginInteraction(Right);
@@ -784,8 +795,15 @@ public class TargetsAndExplosivesTests : Scene
         Assert.False(l.mount.EnableOnHover.activeSelf);
         Assert.False(l.isPulled || l.transferedcontrol);
         Assert.True(l.main.UseGripRotInterp);
+        // The game's sling lets the launched arrow go.
+        l.SS.m_slungObject = null;
         Host.Step();
-        Near(new Vector3(0f, 0f, 0.5f * 5000f * 0.155f / 0.255f * 0.02f), rb.velocity, 0.05f);
+        Near(new Vector3(0f, 0f, 5000f * 0.155f / 0.255f * 0.02f), rb.velocity, 0.05f);
+        Assert.True(a.isHEact);
+        rb.velocity = Vector3.forward * 30f;
+        Host.Step();
+        Assert.False(a);
+        Assert.Equal(1, Count("Blast(Clone)"));
     }
 
     [Fact]

@@ -47,7 +47,7 @@ public class TriggersAndLaunchersTests : Scene
         Host.Step();
         Assert.True(r.bolt.m_isBoltLocked);
         Right.IsInStreamlinedMode = true;
-        Host.Step();
+        Host.Step(4);
         Assert.False(r.bolt.m_isBoltLocked || r.weapon.m_fireSelectorMode != 0);
         Right.Input.BYButtonPressed = false;
         Host.Step();
@@ -442,8 +442,16 @@ public class TriggersAndLaunchersTests : Scene
         Host.Step();
         Assert.False(b.gun.Chamber.IsSpent);
         Assert.Equal(v, b.rig.velocity);
-        Host.Send(b.gameObject, "OnCollisionEnter", new Collision(c, Vector3.up * 3f));
-        Assert.True(b.gun.Chamber.IsSpent);
+        // Each shot chambers the magazine's next round as its own class, until it is empty.
+        b.gun.LoadMag(Mag(FireArmRoundClass._127x108, FireArmRoundClass.FMJ30_S, FireArmRoundClass._127x108));
+        FireArmRoundClass[] next = { FireArmRoundClass._127x108, FireArmRoundClass.FMJ30_S, FireArmRoundClass._127x108, FireArmRoundClass._127x108 };
+        for (int i = 0; i < 4; i++)
+        {
+            Host.Send(b.gameObject, "OnCollisionEnter", new Collision(c, Vector3.up * 3f));
+            Assert.Equal(next[i], b.gun.Chamber.m_round.RoundClass);
+            Assert.Equal(i == 3, b.gun.Chamber.IsSpent);
+            Assert.Equal(System.Math.Max(2 - i, 0), b.gun.Magazine.m_numRounds);
+        }
         Host.Step();
         Assert.True(b.rig.velocity.z > 0f);
     }

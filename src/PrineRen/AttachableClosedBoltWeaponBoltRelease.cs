@@ -27,6 +27,7 @@ namespace PrineRen
                         if (bolt.m_isBoltLocked)
                         {
                             weapon.IsBoltReleaseButtonHeld = true;
+                            buttonpressed = true;
                         }
                         else if (!bolt.m_isBoltLocked)
                         {

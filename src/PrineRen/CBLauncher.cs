@@ -192,9 +192,13 @@ namespace PrineRen
                     if (!slidingpiece.IsHeld && isPulled && arrow!= null && shoot)
                     {
                         SM.PlayCoreSoundDelayedOverrides((FVRPooledAudioType)10, audioshoot, transform.position, new Vector2(1f, 1f), new Vector2(1f, 1.5f), 0f);
-                        // The arrow is detached and deregistered before force is applied, so the
-                        // mount no longer holds it.
+                        // The arrow is detached, taken out of the sling and deregistered before
+                        // force is applied, so the mount no longer holds it.
                         arrow.DetachFromMount();
+                        if (arrow.GetComponent<MultipleUseArrow>() != null)
+                        {
+                            arrow.GetComponent<MultipleUseArrow>().isInSlung = false;
+                        }
                         mount.DeRegisterAttachment(arrow);
                         mount.EnableOnHover.SetActive(false);
                         Rigidbody rigg = arrow.gameObject.GetComponent<Rigidbody>();

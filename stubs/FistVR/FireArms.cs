@@ -407,8 +407,8 @@ namespace FistVR
         {
             if (Fire(Chamber, transform, true, 1f, -1f) && Magazine != null && Magazine.m_numRounds > 0)
             {
-                Magazine.m_numRounds--;
-                Chamber.Autochamber(default(FireArmRoundClass));
+                Chamber.Autochamber(Magazine.LoadedRounds[0].LR_Class);
+                Magazine.RemoveRound(0);
             }
         }
 
