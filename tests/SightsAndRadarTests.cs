@@ -63,6 +63,10 @@ public class SightsAndRadarTests : Scene
         Host.Step(40);
         Near(far.transform.position, s.mark.transform.position, 0.01f);
         Aimed(s.lookAtObj, far);
+        far.transform.position = new Vector3(0, 0, 1200);
+        Host.Step(2);
+        Assert.False(s.mark.activeSelf);
+        Assert.False(s.laser.IsOn);
     }
 
     [Fact]
@@ -170,6 +174,25 @@ public class SightsAndRadarTests : Scene
     }
 
     [Fact]
+    public void SPMK6UpgradedFiresAtNoLockLostBeforeTheRelease()
+    {
+        SPMK6Upgraded s = Sight(1);
+        SosigLink a = Torso(1, 0, 10);
+        Touch(s, a);
+        int shots = 0;
+        GM.CurrentSceneSettings.ShotFiredEvent += gun => shots++;
+        Pitch(s.gunitself.Trigger.gameObject, 20f);
+        Host.Step(2);
+        Assert.Equal(new List<SosigLink> { a }, s.linkInAngle);
+        a.transform.position = new Vector3(10, 0, 10);
+        Host.Step();
+        Pitch(s.gunitself.Trigger.gameObject, 0f);
+        Host.Step(2);
+        Assert.Equal(0, shots);
+        Assert.False(s.ready);
+    }
+
+    [Fact]
     public void SPMK6UpgradedLocksOnlyClearTargetsInTheConeWithTheSelectorOn()
     {
         SPMK6Upgraded s = Sight(3);
@@ -233,6 +256,10 @@ public class SightsAndRadarTests : Scene
         Assert.Empty(r.currentAI);
         Assert.True(r.mark.activeSelf);
         Near(f18.transform.position, r.mark.transform.position);
+        f18.transform.position = new Vector3(0, 400, 2500);
+        Host.Step(2);
+        for (int i = 0; i < 12; i++, Host.Step())
+            Assert.False(r.mark.activeSelf);
     }
 
     private static Launcher2k11 Launcher()
@@ -254,6 +281,7 @@ public class SightsAndRadarTests : Scene
         Touch(l, r.gameObject.AddComponent<BoxCollider>(), "OnTriggerStay");
         Assert.Same(r, l.radar);
         Host.Step(440);
+        Aimed(l.lookatobj, r.mark.transform);
         Assert.Null(l.missileCurL);
         Assert.True(l.missileGeoL.activeSelf);
         Host.Step(20);

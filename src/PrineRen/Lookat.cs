@@ -12,16 +12,15 @@ namespace PrineRen
 	{
 		private void Update()
 		{
-			// Past 1000 the marker hides, but if a nearest target still exists the block below
-			// turns it on again in the same frame.
-			if (this.currentAI == null || this.nearestAI == null || this.distanceNearest > 1000f)
+			// Past 1000 from the player the marker hides, and stays hidden this frame.
+			if (this.currentAI == null || this.nearestAI == null || Vector3.Distance(this.player.position, this.nearestAI.position) > 1000f)
 			{
 				this.laser.TurnOff();
 				this.mark.SetActive(false);
 				this.mark.transform.localPosition = new Vector3(0, 0, 0);
 				this.lookAtObj.transform.localEulerAngles = new Vector3(0, 0, 0);
 			}
-			if (this.nearestAI != null)
+			else if (this.nearestAI != null)
 			{
 				this.laser.TurnOn();
 				this.mark.SetActive(true);

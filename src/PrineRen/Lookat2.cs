@@ -23,16 +23,15 @@ namespace PrineRen
 		}
 		private void Update()
 			{
-			// The range limit here is 2500, and the nearest target found below still switches the
-			// marker back on.
-			if (this.currentAI == null || this.nearestAI == null || this.distanceNearest > 2500f)
+			// The range limit here is 2500; past it the marker hides, and stays hidden this frame.
+			if (this.currentAI == null || this.nearestAI == null || Vector3.Distance(this.player.position, this.nearestAI.position) > 2500f)
 			{
 				this.laser.TurnOff();
 				this.mark.SetActive(false);
 				this.mark.transform.localPosition = new Vector3(0, 0, 0);
 				this.lookAtObj.transform.localEulerAngles = new Vector3(0, 0, 0);
 			}
-			if (this.nearestAI != null)
+			else if (this.nearestAI != null)
 			{
 				this.laser.TurnOn();
 				this.mark.SetActive(true);

@@ -278,8 +278,8 @@ namespace PrineRen
             {
                 if (!rendered)
                 {
-                    // The LineRenderer is added to objB once, guarded by rendered. Clearing LR
-                    // does not remove the component, so a new one is never added.
+                    // The LineRenderer is added to objB once, guarded by rendered. Once a linked
+                    // object is gone it is destroyed and LR cleared, and no new one is added.
                     LR = objB.AddComponent<LineRenderer>();
                     rendered = true;
                 }
@@ -294,6 +294,7 @@ namespace PrineRen
             }
             if(objA == null || objB == null)
             {
+                if (LR != null) Destroy(LR);
                 LR = null;
             }
         }
@@ -381,9 +382,8 @@ namespace PrineRen
                 {
                     cd -= Time.deltaTime;
                     if (cd < 0) cd = 0;
-                    // Vector3.RotateTowards returns a direction, but here it is assigned as Euler
-                    // angles.
-                    _lookatobjT.eulerAngles = Vector3.RotateTowards(_lookatobjT.forward, radar.mark.transform.position, 360, 360);
+                    // The aim object's forward is turned to the direction of the mark.
+                    _lookatobjT.forward = Vector3.RotateTowards(_lookatobjT.forward, radar.mark.transform.position - _lookatobjT.position, 360, 360);
                     var angleX = _frameXT.localEulerAngles.x;
                     var newAngleX = Mathf.Lerp(angleX, 0, 0.1f);
                     _frameXT.localEulerAngles = new Vector3(newAngleX, 0, 0);
@@ -400,8 +400,9 @@ namespace PrineRen
                 }
             }
             float targetYAngle = _lookatobjT.localEulerAngles.y;
-            // The yaw is smoothed as raw Euler angles, so a wrap past 0°/360° makes the turret
-            // swing the long way round.
+            // The target yaw is shifted by whole turns to lie within 180° of the frame's yaw, so a
+            // wrap past 0°/360° turns the short way round.
+            targetYAngle += Mathf.Round((_frameYT.localEulerAngles.y - targetYAngle) / 360f) * 360f;
             _frameYT.localEulerAngles = Vector3.SmoothDamp(_frameYT.localEulerAngles, new Vector3(0, targetYAngle, 0), ref yvel, 2f);
 
             // ---- 左侧导弹发射逻辑 ----

@@ -140,9 +140,10 @@ namespace PrineRen
                 {
                     _searchTimer = SEARCH_INTERVAL;
                     // FindObjectOfType scans the whole scene, so it is limited to one call per 0.2
-                    // s.
+                    // s. One more than 2000 units from the player is not taken, as it would be
+                    // dropped again below.
                     F18Steak foundObj = FindObjectOfType<F18Steak>();
-                    if (foundObj != null)
+                    if (foundObj != null && (_player == null || Vector3.Distance(_player.position, foundObj.transform.position) <= 2000f))
                         airtarg = foundObj.gameObject;
                 }
 

@@ -91,26 +91,25 @@ namespace PrineRen
                     }
                 }
             }
-            // The components of a position difference are used directly as Euler angles in
-            // degrees.
-            mark.transform.localEulerAngles = lookAtObj.transform.position - mark.transform.position;
+            // The mark is turned to face the aim object.
+            AxisLookAt(mark.transform, lookAtObj.transform.position, Vector3.forward);
 
             if (linkInAngle != null)
             {
-                for (var i = 0; i < linkInAngle.Count; i++)
+                for (var i = linkInAngle.Count - 1; i >= 0; i--)
                 {
                     if (linkInAngle[i] != null)
                     {
                         // Drops links more than 10 degrees off forward. Destroyed (null) links are
-                        // dropped as well.
+                        // dropped as well. Walking backwards, a removal skips no entry.
                         if (Vector3.Angle(base.transform.forward, linkInAngle[i].transform.position - base.transform.position) > 10)
                         {
-                            linkInAngle.Remove(linkInAngle[i]);
+                            linkInAngle.RemoveAt(i);
                         }
                     }
                     else if (linkInAngle[i] == null)
                     {
-                        linkInAngle.Remove(linkInAngle[i]);
+                        linkInAngle.RemoveAt(i);
                     }
                 }
             }
@@ -133,11 +132,11 @@ namespace PrineRen
                         }
                     }
                 }
-                for (var i = 0; i < currentAI.Count; i++) //删去中途死亡的AI   
+                for (var i = currentAI.Count - 1; i >= 0; i--) //删去中途死亡的AI   
                 {
                     if (currentAI[i] == null)
                     {
-                        currentAI.Remove(currentAI[i]);
+                        currentAI.RemoveAt(i);
                     }
                 }
 

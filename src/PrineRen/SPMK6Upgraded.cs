@@ -97,11 +97,11 @@ namespace PrineRen
 
             if (currentAI.Count > 0)
             {
-                for (var i = 0; i < currentAI.Count; i++)
+                for (var i = currentAI.Count - 1; i >= 0; i--)
                 {
                     if (currentAI[i] == null)
                     {
-                        currentAI.Remove(currentAI[i]);
+                        currentAI.RemoveAt(i);
                     }
                 }
             }
@@ -154,6 +154,11 @@ namespace PrineRen
                                     marks[i].SetActive(false);
                                     marks[i].transform.position = base.gameObject.transform.position;
                                 }
+                            }
+                            // Marks past the end of a shrunken lock list are hidden too.
+                            for (var i = linkInAngle.Count; i < marks.Count; i++)
+                            {
+                                marks[i].SetActive(false);
                             }
                             if (nearestAI != null)
                             {
@@ -225,10 +230,15 @@ namespace PrineRen
                                 marks[i].transform.position = base.gameObject.transform.position;
                             }
                         }
+                        // Marks past the end of a shrunken lock list are hidden too.
+                        for (var i = linkInAngle.Count; i < marks.Count; i++)
+                        {
+                            marks[i].SetActive(false);
+                        }
                         if (GM.CurrentPlayerBody != null) //妙妙准星
                         {
-                            // Uses a position difference as Euler angles, as in SPMK6.
-                            mark.transform.localEulerAngles = GM.CurrentPlayerBody.Head.position - mark.transform.position;
+                            // The sight mark is turned to face the player's head.
+                            AxisLookAt(mark.transform, GM.CurrentPlayerBody.Head.position, Vector3.forward);
                         }
                     }
                 }
@@ -275,22 +285,19 @@ namespace PrineRen
                         }
                     }
                 }
-                for (var i = 0; i < currentAI.Count; i++) //删去中途死亡的AI   
+                for (var i = currentAI.Count - 1; i >= 0; i--) //删去中途死亡的AI   
                 {
                     if (currentAI[i] == null)
                     {
-                        currentAI.Remove(currentAI[i]);
+                        currentAI.RemoveAt(i);
                     }
                 }     
             }
 
             if (linkInAngle.Count > 0)
             {
-                // The nearest target is chosen before pruning, so it can be a link that this pass
-                // then removes.
-                nearestAI = GetNearestGameObject(base.transform, linkInAngle);
-
-                for (var i = 0; i < linkInAngle.Count; i++)
+                // Walks backwards so a removal does not skip the next entry.
+                for (var i = linkInAngle.Count - 1; i >= 0; i--)
                 {
                     if (linkInAngle[i] != null)
                     {
@@ -298,15 +305,17 @@ namespace PrineRen
                         // admits them, so a target near the edge does not drop straight away.
                         if (Vector3.Angle(base.transform.forward, linkInAngle[i].transform.position - base.transform.position) > 15f)
                         {
-                            linkInAngle.Remove(linkInAngle[i]);
+                            linkInAngle.RemoveAt(i);
                         }
                     }
                     else if (linkInAngle[i] == null)
                     {
-                        linkInAngle.Remove(linkInAngle[i]);
+                        linkInAngle.RemoveAt(i);
                     }
                 }
             }
+            // The nearest target is chosen after pruning, and is null once no lock is left.
+            nearestAI = GetNearestGameObject(base.transform, linkInAngle);
             //指向结束
         }
 
