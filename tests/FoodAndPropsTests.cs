@@ -407,6 +407,19 @@ public class FoodAndPropsTests : Scene
     }
 
     [Fact]
+    public void FoodSigBitesOnceTheLastBiteSoundHasEnded()
+    {
+        Kolbasa k = Food<Kolbasa>();
+        Clip(k.canEat);
+        FoodSig sig = Sig(k);
+        Host.Send(sig.gameObject, "OnTriggerEnter", Contact("MouthSingal"));
+        Host.Step(2);
+        Assert.Equal(1f, k.eattime);
+        Host.Step(50);
+        Assert.Equal(0f, k.eattime);
+    }
+
+    [Fact]
     public void FoodSigFeedsATinOnlyOnceItIsOpen()
     {
         BeefCan can = Food<BeefCan>();
@@ -522,8 +535,10 @@ public class FoodAndPropsTests : Scene
     public void ControllComponent()
     {
         controll_component c = Make<controll_component>();
-        c.Comp.SetActive(false);
         Tilt(c.Rot, 0f, 90f);
+        Host.Step();
+        Assert.False(c.Comp.activeSelf);
+        Tilt(c.Rot, 0f, -5f);
         Host.Step();
         Assert.True(c.Comp.activeSelf);
     }
@@ -624,6 +639,17 @@ public class FoodAndPropsTests : Scene
     }
 
     [Fact]
+    public void MeleewithhealthLastStageHasNoNext()
+    {
+        meleewithhealth m = Make<meleewithhealth>();
+        m.havenext = m.nextmwh.enabled = false;
+        m.nextmwh = null;
+        m.nextPrefab = null;
+        Host.Step();
+        Assert.Empty(Host.Log);
+    }
+
+    [Fact]
     public void OnlyOne()
     {
         GameObject first = new GameObject("Crate");
@@ -684,7 +710,7 @@ public class FoodAndPropsTests : Scene
     {
         Trolly t = Make<Trolly>();
         t.handlePrefab = ScriptableObject.CreateInstance<FVRObject>();
-        t.handlePrefab.Prefab = new GameObject("Handle");
+        t.handlePrefab.Prefab = new GameObject("Handle").AddComponent<Rigidbody>().gameObject;
         t.maxRot = 1f;
         t.frontMag = 1f;
         for (int i = 1; i <= 10; i++)

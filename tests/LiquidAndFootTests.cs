@@ -197,6 +197,9 @@ public class LiquidAndFootTests : Scene
         Near(10f - 0.02f * 10f / 1.44f, controller.depthOfField.focusDistance);
         Host.Step(100);
         Near(5f, controller.depthOfField.focusDistance);
+        puller.offset = 1f;
+        Host.Step(100);
+        Near(6f, controller.depthOfField.focusDistance);
         puller.speed = 0f;
         Assert.Equal(0.01f, puller.speed);
     }

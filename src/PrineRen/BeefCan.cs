@@ -123,7 +123,7 @@ namespace PrineRen
                 {
                     // When released, the mesh snaps back to its parent.
                     rationGeo.transform.localPosition = new Vector3(0,0,0);
-                    rationGeo.transform.localRotation = new Quaternion(0,0,0,0);
+                    rationGeo.transform.localRotation = Quaternion.identity;
                     // Bringing the tin itself near the mouth also counts as a bite. isEated allows
                     // only one bite per approach until the tin moves past 0.2 units again.
                     if(Vector3.Distance(transform.position, phead) <= 0.2f && !canEat.isPlaying)

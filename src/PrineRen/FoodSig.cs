@@ -144,7 +144,11 @@ namespace PrineRen
                             if (BC.times > 0)
                             {
                                 col.enabled = true;
-                                BC.Eat(false);
+                                // A bite waits for the last one's sound to end, as the player's do.
+                                if (!BC.canEat.isPlaying)
+                                {
+                                    BC.Eat(false);
+                                }
                             }
                             if (BC.times <= 0)
                             {
@@ -190,9 +194,12 @@ namespace PrineRen
                         if (K.eattime > 0)
                         {
                             col.enabled = true;
-                            // Called every frame while in range. Each frame takes one bite, so a
-                            // full sausage is gone in two frames here without changing the meter.
-                            K.Eat(false);
+                            // While in range, a bite is taken each time the last one's sound has
+                            // ended. The meter does not change.
+                            if (!K.canEat.isPlaying)
+                            {
+                                K.Eat(false);
+                            }
                         }
                         if (K.eattime <= 0)
                         {

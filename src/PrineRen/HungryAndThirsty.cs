@@ -77,15 +77,18 @@ namespace PrineRen
             textT.text = "T:" + (int)levelOfThirsty;
 
             // The distance is taken to the left hand. Within 0.15 m the text turns 90 degrees on
-            // x.
-            Vector3 bodyCenter = GM.CurrentPlayerBody.LeftHand.transform.position;
-            if (Vector3.Distance(transform.position, bodyCenter) <= 0.15f)
+            // x. With no player body there is no hand, and the text stays as it is.
+            if (pb != null)
             {
-                textsRot.transform.localEulerAngles = new Vector3(90, 0, 0);
-            }
-            else if (Vector3.Distance(transform.position, bodyCenter) > 0.15f)
-            {
-                textsRot.transform.localEulerAngles = new Vector3(0, 0, 0);
+                Vector3 bodyCenter = GM.CurrentPlayerBody.LeftHand.transform.position;
+                if (Vector3.Distance(transform.position, bodyCenter) <= 0.15f)
+                {
+                    textsRot.transform.localEulerAngles = new Vector3(90, 0, 0);
+                }
+                else if (Vector3.Distance(transform.position, bodyCenter) > 0.15f)
+                {
+                    textsRot.transform.localEulerAngles = new Vector3(0, 0, 0);
+                }
             }
 
             if (pb != null)
@@ -180,13 +183,12 @@ namespace PrineRen
                     hungryStomach.SetActive(true);
                     isHealed = false;
                 }
-                // Because these checks run last, each warning stays active only at exactly 0. Any
-                // value above 0 switches it off.
-                if (levelOfHungry > 0)
+                // Each warning stays active below 10. At 10 or more it switches off.
+                if (levelOfHungry >= 10)
                 {
                     hungryStomach.SetActive(false);
                 }
-                if (levelOfThirsty > 0)
+                if (levelOfThirsty >= 10)
                 {
                     heartBeat.SetActive(false);
                 }

@@ -83,9 +83,10 @@ namespace PrineRen
             if (numParticlesAlive < 2) return; // 小于2个粒子，无需计算
 
             // 确保数组容量足够
-            if (numParticlesAlive > m_Particles.Length)
+            // GetParticles fills at most the array, so a full array may hold back more particles.
+            if (numParticlesAlive >= m_Particles.Length)
             {
-                m_Particles = new ParticleSystem.Particle[numParticlesAlive];
+                m_Particles = new ParticleSystem.Particle[numParticlesAlive * 2];
                 numParticlesAlive = TargetParticleSystem.GetParticles(m_Particles);
             }
 

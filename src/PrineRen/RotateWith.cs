@@ -42,8 +42,12 @@ namespace PrineRen
             dirdisplay.transform.localEulerAngles = new Vector3(0, dirtrue.transform.localEulerAngles.y, 0);
             // Wind includes the current gust, so readings fluctuate with gusts.
             var wind = visSpace.WindPlugin.WindVector + visSpace.WindPlugin.ActiveGustVector;
-            // With no wind the look direction is a zero vector, which Unity reports as invalid.
-            dirtrue.transform.rotation = Quaternion.LookRotation(wind);
+            // With no wind the look direction would be a zero vector, which Unity reports as
+            // invalid, so the arrow keeps its last direction.
+            if (wind != Vector3.zero)
+            {
+                dirtrue.transform.rotation = Quaternion.LookRotation(wind);
+            }
             if(windSpeedText != null)
             {
                 // Rounded to two decimals, e.g. 3.456 shows as 3.46 m/s.

@@ -78,10 +78,10 @@ namespace PrineRen
             if (rig10 != null && Handle != null)
             {
                 rig10.isKinematic = false;
-                if (rig10 == null || Handle == null)
-                {
-                    Destroy(this.gameObject);
-                }
+            }
+            if (rig10 == null || Handle == null)
+            {
+                Destroy(this.gameObject);
             }
             // curRot is clamped before it drives the springs, so the joints never get a target
             // outside minRot to maxRot.

@@ -103,6 +103,7 @@ namespace PrineRen
                                 IsPouring = true;
                                 psWater.Play();
                                 audioPour.SetActive(true);
+                                audioDrink.SetActive(false);
                             }
                             if (hasMouth)
                             {

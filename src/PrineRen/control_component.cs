@@ -32,7 +32,8 @@ namespace PrineRen
     }
 
     /// <summary>
-    /// Sets Comp's visibility from Rot's local Y angle, which Unity reports in the 0 to 360 range.
+    /// Sets Comp's visibility from Rot's local Y angle, which Unity reports in the 0 to 360 range:
+    /// Comp hides once Rot turns more than 10 degrees either way (-10 reads as 350).
     /// </summary>
     public class controll_component : MonoBehaviour
     {
@@ -48,7 +49,7 @@ namespace PrineRen
         {
             if (Rot.transform.localEulerAngles.y > 10f)
             {
-                if (Rot.transform.localEulerAngles.y < -10f)
+                if (Rot.transform.localEulerAngles.y < 350f)
                 {
                     Comp.SetActive(false);
                 }

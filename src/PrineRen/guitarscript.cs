@@ -3,7 +3,7 @@ using UnityEngine;
 namespace PrineRen{
     /// <summary>
     /// Any trigger contact snaps reset back to 0. The x angle of reset then drives pausing and
-    /// volume.
+    /// shows resetvolume, whose x angle sets the volume.
     /// </summary>
     public class guitarscript : MonoBehaviour{
 
@@ -27,8 +27,8 @@ namespace PrineRen{
             //increase of volume
             if(reset.transform.localEulerAngles.x > 15){
                 resetvolume.SetActive(true);
-                // Holding resetvolume at 0 keeps the volume at 1 while it is shown.
-                resetvolume.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
+                // resetvolume turns on x alone; its x angle sets the volume below.
+                resetvolume.transform.localEulerAngles = new Vector3(resetvolume.transform.localEulerAngles.x, 0f, 0f);
                 if(resetvolume.transform.localEulerAngles.x > 25){
                     resetvolume.transform.localEulerAngles = new Vector3(25f, 0f, 0f);
                     resetvolume.SetActive(false);   }   }

@@ -40,9 +40,13 @@ namespace PrineRen
 			if(totalHealth > 0)
 			{
 				Prefab.SetActive(true);
-				nextPrefab.SetActive(false);
-				// This keeps the next stage from wearing down while this one still has health.
-				nextmwh.enabled = false;
+				// This keeps the next stage hidden and from wearing down while this one still has
+				// health; the last stage has none.
+				if(havenext)
+				{
+					nextPrefab.SetActive(false);
+					nextmwh.enabled = false;
+				}
 			}
 			else if(totalHealth < 0)
 			{

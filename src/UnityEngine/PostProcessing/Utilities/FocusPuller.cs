@@ -52,8 +52,8 @@ namespace UnityEngine.PostProcessing.Utilities
 
             var distance = _controller.depthOfField.focusDistance;
             // Depth along the camera's forward axis, not straight-line distance, so a target off
-            // to the side focuses at its depth.
-            var pos = Vector3.Dot(_target.position - transform.position, transform.forward);
+            // to the side focuses at its depth, plus the offset.
+            var pos = Vector3.Dot(_target.position - transform.position, transform.forward) + _offset;
 
             float dt = Time.deltaTime;
             float vo = _velocity - (distance - pos) * _speed * _speed * dt;
