@@ -259,6 +259,9 @@ public class SentryTimersLootTests : Scene
         Assert.Equal(30f, m1.GetFloat("_ReticleDistance"));
         Assert.Equal(3.3f, m2.GetFloat("_ReticleDistance"));
         Assert.Equal(1.331f, m2.GetFloat("_VignetteRadius"));
+        Object.Destroy(scope.gameObject);
+        Host.Step(2);
+        Assert.False(rt1 || rt2 || m1 || m2);
     }
 
     [Fact]
@@ -407,6 +410,23 @@ public class SentryTimersLootTests : Scene
         Host.Step();
         Assert.False(clock.timerStarted);
         Assert.False(clock.startBeep.activeSelf);
+    }
+
+    [Fact]
+    public void ShotClockMPStartedAgainDuringARunCountsEachShotOnce()
+    {
+        ShotClockMP clock = Make<ShotClockMP>();
+        clock.shots = 2;
+        clock.seconds = 0;
+        Tap(clock.setminusandon);
+        Tap(clock.setminusandon);
+        Shot();
+        Shot();
+        Host.Step();
+        Assert.True(clock.timerStarted);
+        Shot();
+        Host.Step();
+        Assert.False(clock.timerStarted);
     }
 
     [Fact]
@@ -605,6 +625,7 @@ public class SentryTimersLootTests : Scene
         Host.Step(30);
         Assert.Equal(7, tower.score);
         Assert.True(tower.fuzesound.activeSelf);
+        Object.Destroy(die.gameObject);
         Host.Step(115);
         Assert.Null(GameObject.Find("explode(Clone)"));
         Host.Step(15);
@@ -763,6 +784,7 @@ public class SentryTimersLootTests : Scene
         Assert.True(away.transform.position.y < hand.y - 0.01f);
         near.BeginInteraction(Right);
         Touch(zone, near, "OnTriggerExit");
+        Assert.Null(near.transform.parent);
         Assert.False(rb.isKinematic);
         Assert.True(rb.useGravity);
     }
@@ -800,6 +822,7 @@ public class SentryTimersLootTests : Scene
         Near(new Vector3(1f, 1f, 3f), item.transform.position);
         item.BeginInteraction(Left);
         Touch(zone, item, "OnTriggerExit");
+        Assert.Null(item.transform.parent);
         Assert.False(rb.isKinematic);
         Assert.True(rb.useGravity);
     }

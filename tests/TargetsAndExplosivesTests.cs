@@ -518,6 +518,7 @@ public class TargetsAndExplosivesTests : Scene
         Assert.True(s.grenade.DistantGrabbable);
         Assert.Equal(0.25f, s.grenade.EndInteractionDistance);
         Assert.False(s.activated);
+        s.mainpos.SetParent(s.grenade.transform);
         Object.Destroy(s.grenade.gameObject);
         Host.Step(2);
         Assert.False(s);
@@ -545,6 +546,10 @@ public class TargetsAndExplosivesTests : Scene
         Assert.False(b.CLAMPF.activeSelf);
         Assert.False(b.clickbase2);
         Assert.True(b.shellwag1.enabled && b.shellwag2.enabled);
+        Turn(b.shell1, -1f);
+        Turn(b.shell2, -1f);
+        Host.Step();
+        Assert.False(b.activated);
         Turn(b.shell1, 70f);
         Host.Step();
         Assert.False(b.activated);
@@ -587,6 +592,10 @@ public class TargetsAndExplosivesTests : Scene
         Assert.False(b.activated);
         Assert.True(b.mainphys.DistantGrabbable);
         Assert.Equal(0.25f, b.mainphys.EndInteractionDistance);
+        b.mainpos.SetParent(b.mainphys.transform);
+        Object.Destroy(b.mainphys.gameObject);
+        Host.Step(2);
+        Assert.False(b);
     }
 
     [Fact]
@@ -618,6 +627,7 @@ public class TargetsAndExplosivesTests : Scene
         Host.Step(2);
         Assert.False(plug);
         Assert.Empty(u.mount.AttachmentsList);
+        Assert.Empty(Host.Log);
         Assert.True(u.col.enabled);
         Assert.Equal(1, Count("Plug(Clone)"));
         Suppressor fuze = Attachment<Suppressor>("Fuze");
@@ -706,7 +716,8 @@ public class TargetsAndExplosivesTests : Scene
         Box(new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f), 9);
         Box(new Vector3(2f, 2f, 0f), new Vector3(0.2f, 4f, 2f), 9);
         a.transform.position = new Vector3(0f, 5f, 0f);
-        Turn(a.laddersight, 90f);
+        // The sight set to 90 reads back a hair off, as in the engine.
+        Turn(a.laddersight, 89.9f);
         CBLauncher l = Launcher();
         l.SS.m_slungObject = a;
         a.AttachToMount(l.mount, false);
@@ -867,13 +878,13 @@ public class TargetsAndExplosivesTests : Scene
     }
 
     [Fact]
-    public void IRlaserpointSpawnsNoDotBeyond5000FromTheHead()
+    public void IRlaserpointSpawnsNoDotBeyond5000FromTheHeadOrWhenTheRayHitsNothing()
     {
-        IRlaserpoint p = Make<IRlaserpoint>();
+        IRlaserpoint p = Make<IRlaserpoint>(), q = Make<IRlaserpoint>();
         p.lm = 1 << 9;
         Box(new Vector3(0f, 0f, 6000.5f), new Vector3(4f, 4f, 1f), 9);
         Host.Step();
-        Assert.False(p);
+        Assert.False(p || q);
         Assert.Equal(0, Count("IRpoint(Clone)"));
     }
 

@@ -68,6 +68,14 @@ namespace PrineRen
 		{
 			
 		}
+		void OnDestroy()
+		{
+			// The textures and materials made in Start go with the scope.
+			Destroy(rt1);
+			Destroy(rt2);
+			Destroy(mt1);
+			Destroy(mt2);
+		}
 
 		
 	}

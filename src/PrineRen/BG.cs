@@ -414,6 +414,7 @@ namespace PrineRen
                     }
                 }
                 clickedtimes = 0;
+                Timer = 0;
             }
             // The count lapses after just over 1 second, so both squeezes must fall inside that
             // time.
@@ -434,6 +435,7 @@ namespace PrineRen
                     if (C4s[i] == null)
                     {
                         C4s.Remove(C4s[i]);
+                        i--;
                     }
                 }
             }
@@ -483,6 +485,7 @@ namespace PrineRen
                 }
                 Destroy(mainobj);
                 Destroy(this.gameObject);
+                return;
             }
             this.gameObject.transform.position = mainpos.transform.position;
             this.gameObject.transform.eulerAngles = mainpos.transform.eulerAngles;

@@ -97,10 +97,10 @@ namespace PrineRen
 			{
 				for (int i = 0; i < this.Dices.Count; i++)
 				{
-					// A die more than 0.15 from plate leaves the list and can be scored again on
-					// return. Removing by index skips the next entry this frame, which is checked
-					// next frame.
-					if (Vector3.Distance(this.Dices[i].gameObject.transform.position, this.plate.position) > 0.15f && this.Dices.Contains(this.Dices[i]))
+					// A die more than 0.15 from plate, or destroyed, leaves the list and can be scored
+					// again on return. Removing by index skips the next entry this frame, which is
+					// checked next frame.
+					if (this.Dices[i] == null || Vector3.Distance(this.Dices[i].gameObject.transform.position, this.plate.position) > 0.15f && this.Dices.Contains(this.Dices[i]))
 					{
 						this.Dices[i].counted = false;
 						this.Dices.RemoveAt(i);

@@ -18,10 +18,10 @@ namespace PrineRen
         {
             RaycastHit hit;
             Physics.Raycast(transform.localPosition, transform.forward, out hit, Mathf.Infinity, lm);
-            if (Vector3.Distance(GM.CurrentPlayerBody.Head.transform.position, hit.point) <= 5000)
+            if (hit.collider != null && Vector3.Distance(GM.CurrentPlayerBody.Head.transform.position, hit.point) <= 5000)
             {
-                // The dot is spawned only when the hit lies within 5000 of the head.
-                Instantiate(IRpoint, hit.point, new Quaternion(0f, 0f, 0f, 0f));
+                // The dot is spawned only when the ray hits something within 5000 of the head.
+                Instantiate(IRpoint, hit.point, Quaternion.identity);
                 Destroy(gameObject);
             }
             else

@@ -47,8 +47,9 @@ namespace PrineRen
 				}
 				m_hasBeenThrown = false;
 			}
-			// The angle checks compare floats exactly, so a sight resting at any value other than
-			// exactly 0 or 90, and outside 25 to 65, leaves the previous state unchanged.
+			// The 0 check compares exactly and the 90 checks round the angle, since a sight set to
+			// 90 reads back slightly off; a sight resting anywhere else outside 25 to 65 leaves the
+			// previous state unchanged.
 			if (laddersight.transform.localEulerAngles.x == 0)
 			{
 				isGrap = false;
@@ -61,7 +62,7 @@ namespace PrineRen
 				knots.SetActive(false);
 				tlight.SetActive(true);
 			}
-			if (laddersight.transform.localEulerAngles.x == 90)
+			if (Mathf.Round(laddersight.transform.localEulerAngles.x) == 90)
 			{
 				isGrap = false;
 				knots.SetActive(true);
@@ -147,7 +148,7 @@ namespace PrineRen
 				m_isRopeFree = true;
 				m_hasBeenThrown = true;
 			}
-			if (this.laddersight.transform.localEulerAngles.x == 90)
+			if (Mathf.Round(this.laddersight.transform.localEulerAngles.x) == 90)
 			{
 				if (this.IsRopeFree && !this.m_hasBeenThrown)
 				{
@@ -182,7 +183,7 @@ namespace PrineRen
 		{
 			// Each frame, a ray from the arrow back toward the last anchor looks for an obstacle;
 			// a hit bends the rope there by adding a fixed segment and a new anchor.
-			if (laddersight.transform.localEulerAngles.x == 90 && this.IsRopeFree && this.m_hasBeenThrown && !this.m_hasLanded)
+			if (Mathf.Round(laddersight.transform.localEulerAngles.x) == 90 && this.IsRopeFree && this.m_hasBeenThrown && !this.m_hasLanded)
 			{
 				Vector3 position = this.RopePoint.position;
 				Vector3 a = this.currentRopePoint - position;
@@ -241,7 +242,7 @@ namespace PrineRen
 			base.OnCollisionEnter(col);
 			// Landing counts only on a static Environment collider, never on anything with a
 			// rigidbody, and only once per throw.
-			if (laddersight.transform.localEulerAngles.x == 90 && this.IsRopeFree && this.m_hasBeenThrown && !this.m_hasLanded && col.rigidbody == null && col.transform.gameObject.layer == LayerMask.NameToLayer("Environment"))
+			if (Mathf.Round(laddersight.transform.localEulerAngles.x) == 90 && this.IsRopeFree && this.m_hasBeenThrown && !this.m_hasLanded && col.rigidbody == null && col.transform.gameObject.layer == LayerMask.NameToLayer("Environment"))
 			{
 				this.m_hasLanded = true;
 				this.isMounted = false;

@@ -73,9 +73,9 @@ namespace PrineRen
                             other.transform.position = pGun.yellowPortalObjOut.transform.position;
                             Instantiate(splode, pGun.yellowPortalOut.transform.position, pGun.yellowPortalOut.transform.rotation);
                         }
+                        return;
                     }
-                    // This runs for every rigidbody, including physical objects already moved
-                    // above, so those get the same move and a second effect.
+                    // This runs for every other rigidbody; physical objects were moved above.
                     if (isYellowPortal)
                     {
                         other.gameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;

@@ -442,6 +442,11 @@ namespace PrineRen
                     }
                 }
             }
+            else
+            {
+                // A closed lid stops the looting sound.
+                audiolooting.SetActive(false);
+            }
         }
     }
 }

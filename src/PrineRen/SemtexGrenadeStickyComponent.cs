@@ -56,7 +56,17 @@ namespace PrineRen
 
         void Update()
         {
-
+            // Cleans up along with the grenade, before anything below touches its parts. Both the
+            // fake point and this object are removed.
+            if (grenade == null)
+            {
+                if (fakepoint != null)
+                {
+                    Destroy(fakepoint);
+                }
+                Destroy(gameObject);
+                return;
+            }
 
             // Arming is one-way here; only losing the fake point resets activated.
             if (grenade.m_isLeverReleased)
@@ -136,19 +146,6 @@ namespace PrineRen
 
                 }
             }
-
-
-            // Cleans up along with the grenade. Both the fake point and this object are removed.
-            if (grenade == null)
-            {
-                if (fakepoint != null)
-                {
-                    Destroy(fakepoint);
-                }
-                Destroy(gameObject);
-
-            }
-
         }
     }
 }

@@ -45,7 +45,7 @@ namespace PrineRen
 
         /// <summary>
         /// Awake and OnDisable reset the same state, so a re-enabled clock starts on the main menu
-        /// with no countdown running.
+        /// with no countdown running; OnDisable also drops a running timer's shot subscription.
         /// </summary>
         private void Awake()
         {
@@ -67,6 +67,10 @@ namespace PrineRen
         }
         private void OnDisable()
         {
+            if (timerStarted)
+            {
+                GM.CurrentSceneSettings.ShotFiredEvent -= OnShotFired;
+            }
             menu = 0;
             t = 0;
             startTime = 0;
@@ -238,7 +242,9 @@ namespace PrineRen
                 if (secondsin < 0)
                 {
                     // The shot subscription is made only here and is removed when the timer stops.
-                    // OnDestroy removes it only while timerStarted, to match this.
+                    // OnDisable and OnDestroy remove it only while timerStarted, to match this. A
+                    // restart during a run drops the old one first, so each shot counts once.
+                    GM.CurrentSceneSettings.ShotFiredEvent -= OnShotFired;
                     GM.CurrentSceneSettings.ShotFiredEvent += OnShotFired;
                     startBeepPre.SetActive(false);
                     startBeep.SetActive(true);

@@ -99,6 +99,9 @@ namespace PrineRen
             minL.Clear();
             secL.Clear();
             milsecL.Clear();
+            minL.Add("00");
+            secL.Add("00");
+            milsecL.Add("00");
             menu = 0;
             t = 0;
             startTime = 0;

@@ -56,7 +56,7 @@ namespace PrineRen
 				Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
 				if (component2 != null)
 				{
-					gameObject.transform.SetParent(this.parent.transform);
+					gameObject.transform.SetParent(null);
 					// Restores normal physics so the carried object falls and collides again once
 					// it is out of the zone.
 					component2.useGravity = true;

@@ -47,8 +47,8 @@ namespace PrineRen
 				Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
 				if (component2 != null)
 				{
-					// The object stays a child of parent even after release.
-					gameObject.transform.SetParent(this.parent.transform);
+					// The object is detached from parent, so it no longer moves with it.
+					gameObject.transform.SetParent(null);
 					component2.useGravity = true;
 					component2.isKinematic = false;
 				}

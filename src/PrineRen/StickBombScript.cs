@@ -84,7 +84,17 @@ namespace PrineRen
 
         void Update()
         {
-
+            // Removes the fake point and this helper once the physical object is gone, before
+            // anything below touches its parts.
+            if (mainphys == null)
+            {
+                if (fakepoint != null)
+                {
+                    Destroy(fakepoint);
+                }
+                Destroy(gameObject);
+                return;
+            }
 
             // A destroyed pin counts as pulled, so the grenade stays fusable after the pin object
             // is gone.
@@ -175,11 +185,12 @@ namespace PrineRen
 
             }
 
-            // Both shells must pass 65 degrees before the cover drops. Dropping the cover is the
-            // only place that sets activated, so the bomb cannot stick until then.
-            if (shell1.transform.localEulerAngles.x > 65)
+            // Both shells must pass 65 degrees before the cover drops; a shell wobbling back past
+            // 0 reads near 360 and does not count. Dropping the cover is the only place that sets
+            // activated, so the bomb cannot stick until then.
+            if (shell1.transform.localEulerAngles.x > 65 && shell1.transform.localEulerAngles.x < 180)
             {
-                if (shell2.transform.localEulerAngles.x > 65)
+                if (shell2.transform.localEulerAngles.x > 65 && shell2.transform.localEulerAngles.x < 180)
                 {
                     if (!coverOff)
                     {
@@ -263,19 +274,6 @@ namespace PrineRen
 
                 }
             }
-
-
-            // Removes the fake point and this helper once the physical object is gone.
-            if (mainphys == null)
-            {
-                if (fakepoint != null)
-                {
-                    Destroy(fakepoint);
-                }
-                Destroy(gameObject);
-
-            }
-
         }
     }
 }

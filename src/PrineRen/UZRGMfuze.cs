@@ -45,8 +45,8 @@ namespace PrineRen
 							// Plugrot copies the plug's world rotation, so its local z shows how
 							// far the plug has turned relative to Plugrot's parent.
 							Plugrot.transform.eulerAngles = fvrfireArmAttachment.gameObject.transform.eulerAngles;
-							// Turning past 90, below 315, arms snapedplug. This class never clears
-							// it. Turning back into 0 to 90 then removes the plug.
+							// Turning past 90, below 315, arms snapedplug. Turning back into 0 to 90
+							// then removes the plug and clears it for the next plug.
 							if ((Plugrot.transform.localEulerAngles.z > 90f) & (Plugrot.transform.localEulerAngles.z < 315f))
 							{
 								snapedplug = true;
@@ -61,11 +61,12 @@ namespace PrineRen
 								// replacement spawns loose, not attached.
 								fvrfireArmAttachment.AttachmentInterface.enabled = false;
 								mount.AttachmentsList.Remove(fvrfireArmAttachment);
+								snapedplug = false;
 								Destroy(fvrfireArmAttachment.gameObject);
 								Instantiate<GameObject>(plug.GetGameObject(), mount.Point_Front.transform.position, mount.Point_Front.transform.rotation);
 							}
 						}
-						if (mount.AttachmentsList[0].gameObject.name == fuzename)
+						else if (mount.AttachmentsList[0].gameObject.name == fuzename)
 						{
 							// This test reads Fuzerot's angle from the previous frame, before the
 							// copy below updates it.

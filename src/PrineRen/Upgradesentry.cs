@@ -126,6 +126,7 @@ namespace PrineRen
             if (cannon == null || lmgL == null || lmgR == null || lmgL2 == null || lmgR2 == null || rocket1 == null || rocket2 == null || rocket3 == null || rocket4 == null)
             {
                 Destroy(base.gameObject);
+                return;
             }
 
 
@@ -596,9 +597,8 @@ namespace PrineRen
                         {
                             reverse = false;
                         }
-                        // The SmoothDamp input is HY's y angle, while the value is written to x,
-                        // so pitch eases toward 0 from whatever y reads.
-                        HY.transform.localEulerAngles = new Vector3(Mathf.SmoothDamp(HY.transform.localEulerAngles.y, 0f, ref refy1, 0.25f), 0, 0);
+                        // Pitch (HY's x angle, read as -180 to 180) eases back toward 0.
+                        HY.transform.localEulerAngles = new Vector3(Mathf.SmoothDamp(HY.transform.localEulerAngles.x > 180 ? HY.transform.localEulerAngles.x - 360 : HY.transform.localEulerAngles.x, 0f, ref refy1, 0.25f), 0, 0);
                     }
                     alert.SetActive(false);
                 }
@@ -684,11 +684,11 @@ namespace PrineRen
                 }
             }
             
-            // lmgLnum2 and lmgRnum2 are not clamped here, so repeated strikes can raise them past
-            // 1000.
             cannonnum = Mathf.Clamp(cannonnum, 0f, 500f);
             lmgLnum = Mathf.Clamp(lmgLnum, 0f, 1000f);
             lmgRnum = Mathf.Clamp(lmgRnum, 0f, 1000f);
+            lmgLnum2 = Mathf.Clamp(lmgLnum2, 0f, 1000f);
+            lmgRnum2 = Mathf.Clamp(lmgRnum2, 0f, 1000f);
             rocketnum = Mathf.Clamp(rocketnum, 0f, 10f);
             // Only the current level's weapons fire. Each fires a shot when its cooldown is ≤ 0
             // and it has ammo, and clicks at the same rate when empty.
