@@ -114,8 +114,8 @@ public class RollAndLock:MonoBehaviour
 				            if (Gun.Magazine != null)
 				            {
 				                Gun.EjectMag(false);
-	            				Magazine = null;
 				            }
+				            Magazine = null;
 				        }
 	            	}
 	            	else if(!Magazine.m_hand.IsInStreamlinedMode)
@@ -141,8 +141,8 @@ public class RollAndLock:MonoBehaviour
 				            if (Gun.Magazine != null)
 				            {
 				                Gun.EjectMag(false);
-	            				Magazine = null;
 				            }
+				            Magazine = null;
 				        }
 	            	}
 				}
@@ -180,8 +180,8 @@ public class RollAndLock:MonoBehaviour
 					            if (Gun.Magazine != null)
 					            {
 					                Gun.EjectMag(false);
-		            				Magazine = null;
 					            }
+					            Magazine = null;
 	            			 }
             			}
             		}
@@ -208,7 +208,7 @@ public class RollAndLock:MonoBehaviour
         {
             if (other.GetComponent<FVRFireArmReloadTriggerMag>().Magazine.m_hand != null)
             {
-            	if(other.GetComponent<FVRFireArmReloadTriggerMag>().Magazine.MagazineType == magtype)
+            	if(other.GetComponent<FVRFireArmReloadTriggerMag>().Magazine.MagazineType == magtype && Joint == null)
             	{
 		        	// Unity takes a joint's zero angle from the bodies' relative rotation when
 		        	// connectedBody is set. So the magazine is aligned to MagazinePoint first, and

@@ -220,6 +220,8 @@ public class BoltsAndSelectorsTests : Scene
         Assert.True(g.Chamber.IsFull);
         Z(g.Bolt, -0.12f);
         Host.Step();
+        Z(g.Bolt, -0.15f);
+        Host.Step();
         Assert.False(g.Chamber.IsFull);
         g.m_fireSelectorMode = 3;
         s.slowmo.m_isLargeAperture = true;
@@ -300,6 +302,13 @@ public class BoltsAndSelectorsTests : Scene
         Z(g.Bolt, 0f);
         Host.Step();
         Assert.True(s.two);
+        Z(g.Bolt, -0.12f);
+        Host.Step(2);
+        Speeds(g.Bolt, 0.5f, -0.5f, 0.5f);
+        Z(g.Bolt, 0f);
+        Host.Step(2);
+        Assert.False(s.three);
+        Speeds(g.Bolt, 1f, -2f, 5f);
     }
 
     [Fact]
@@ -365,7 +374,7 @@ public class BoltsAndSelectorsTests : Scene
         s.flipper.m_isLargeAperture = true;
         Host.Step();
         Assert.False(s.flipper.m_isLargeAperture);
-        Assert.False(Col(spring));
+        Assert.False(Col(spring) || Col(bolt) || s.Bolt.enabled || s.BC.enabled);
         Assert.False(s.HandGuard.enabled || s.HGC.enabled || Col(hg));
         Assert.Equal(2f, s.closedbolt.Speed_Forward);
         Assert.Equal(200f, s.closedbolt.SpringStiffness);
@@ -374,8 +383,10 @@ public class BoltsAndSelectorsTests : Scene
         Host.Step();
         Assert.True(s.flipper.m_isLargeAperture);
         Assert.True(Col(spring) && s.RecoilSpring.enabled);
+        Assert.False(Col(bolt));
         spring.DetachFromMount();
         Host.Step();
+        Assert.True(Col(bolt));
         Assert.Equal(0f, s.closedbolt.Speed_Forward);
         Assert.Equal(0f, s.closedbolt.SpringStiffness);
         bolt.DetachFromMount();
@@ -410,6 +421,14 @@ public class BoltsAndSelectorsTests : Scene
         Assert.Null(s.bolthead);
         Assert.Same(first, head.curMount);
         Rot(0f, 68f, 0f, s.selector);
+        // A bolt fitted without a head is forgotten when it leaves, so the next one is taken.
+        FVRFireArmAttachment bare = Att(s.Bolt);
+        Host.Step();
+        bare.DetachFromMount();
+        Host.Step();
+        bolt.AttachToMount(s.Bolt, false);
+        Host.Step();
+        Assert.Same(head, s.bolthead);
     }
 
     [Fact]

@@ -247,6 +247,22 @@ public class MagazinesAndChambersTests : Scene
         Host.Step();
         Near(new Vector3(2f, 2f, 2f), gun.transform.localScale);
         Assert.Equal(FVRPhysicalObject.FVRPhysicalObjectSize.Medium, gun.Size);
+        // Taken off, it gives the gun back; put on again, it takes the gun afresh.
+        s.muzzledevice.CatchRot = 450f;
+        Host.Step();
+        s.muzzledevice.DetachFromMount();
+        Host.Step();
+        Near(new Vector3(2f, 2f, 2f), gun.transform.localScale);
+        Assert.Equal(FVRPhysicalObject.FVRPhysicalObjectSize.Medium, gun.Size);
+        s.muzzledevice.CatchRot = 180f;
+        s.muzzledevice.AttachToMount(mount, false);
+        Host.Step(2);
+        Near(new Vector3(1f, 1f, 1f) * (2f * 7f / 12f), gun.transform.localScale);
+        s.muzzledevice.DetachFromMount();
+        mount.Parent = new GameObject("stock").AddComponent<FVRPhysicalObject>();
+        s.muzzledevice.AttachToMount(mount, false);
+        Host.Step();
+        Assert.Empty(Host.Log);
     }
 
     [Fact]
@@ -415,6 +431,8 @@ public class MagazinesAndChambersTests : Scene
     {
         FVRFireArmMagazine mag;
         RollAndLock r = Well(out mag);
+        Host.Send(r.gameObject, "OnTriggerStay", GameObject.Find("trigger").GetComponent<Collider>());
+        Assert.Single(r.Gun.GetComponents<HingeJoint>());
         HingeJoint joint = r.Gun.GetComponent<HingeJoint>();
         Assert.Equal(30f, joint.limits.max);
         Assert.Same(mag.GetComponent<Rigidbody>(), joint.connectedBody);
@@ -440,6 +458,15 @@ public class MagazinesAndChambersTests : Scene
         Assert.False(Physics.GetIgnoreCollision(r.colliders[0], mag.m_colliders[0]));
         Host.Step(13);
         Assert.True(r.MagWellCol.enabled);
+        // Let go after the gun's own release has emptied it, the well lets the magazine go too.
+        Right.Input.TouchpadSouthPressed = false;
+        r = Well(out mag);
+        mag.transform.rotation = Quaternion.identity;
+        Host.Step();
+        r.Gun.EjectMag();
+        Right.Input.TouchpadSouthPressed = true;
+        Host.Step();
+        Assert.Null(r.Magazine);
     }
 
     [Fact]

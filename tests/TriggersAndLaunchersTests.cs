@@ -59,6 +59,10 @@ public class TriggersAndLaunchersTests : Scene
         Right.Input.BYButtonPressed = true;
         Host.Step();
         Assert.Equal(2, r.weapon.m_fireSelectorMode);
+        r.weapon.Interface.EndInteraction(Right);
+        r.bolt.m_isBoltLocked = true;
+        Host.Step();
+        Assert.True(r.bolt.m_isBoltLocked);
     }
 
     private Forwardassistslap Assist()

@@ -105,16 +105,17 @@ namespace PrineRen
                     gun.AttachmentsList.Add(bolthead);
                 }
             }
-            else if (!Bolt.HasAttachmentsOnIt() && bolthead != null && bolt != null)
+            else if (!Bolt.HasAttachmentsOnIt() && bolt != null)
             {
                 // When the bolt leaves, the head is moved back onto the bolt's own first mount so
                 // the two stay together.
-                if (bolthead.curMount != null)
+                if (bolthead != null && bolthead.curMount != null)
                 {
                     bolthead.DetachFromMount();
                     bolthead.AttachToMount(bolt.AttachmentMounts[0], false);
                 }
 
+                gun.AttachmentsList.Remove(bolthead);
                 bolthead = null;
                 if (bolt.curMount != null)
                 {
@@ -231,8 +232,11 @@ namespace PrineRen
                         col.enabled = false;
                     }
                 }
-                RecoilSpring.enabled = true;
-                RSC.enabled = true;
+                if (!DustCover.HasAttachmentsOnIt())
+                {
+                    RecoilSpring.enabled = true;
+                    RSC.enabled = true;
+                }
             }
             else if (!Bolt.HasAttachmentsOnIt())
             {
@@ -292,7 +296,8 @@ namespace PrineRen
             }
 
             // Past 0.1 local z the bolt is out of its removal position, so its mount and colliders
-            // are turned off.
+            // are turned off. At its removal position they come back only with the dust cover off
+            // and, for the bolt's own colliders, the spring out.
             if (closedbolt.gameObject.transform.localPosition.z > 0.1f)
             {
                 Bolt.enabled = false;
@@ -306,10 +311,10 @@ namespace PrineRen
                 }
                 BC.enabled = false;
             }
-            else if (closedbolt.gameObject.transform.localPosition.z <= 0.1f)
+            else if (closedbolt.gameObject.transform.localPosition.z <= 0.1f && !DustCover.HasAttachmentsOnIt())
             {
                 Bolt.enabled = true;
-                if (Bolt.HasAttachmentsOnIt())
+                if (Bolt.HasAttachmentsOnIt() && !RecoilSpring.HasAttachmentsOnIt())
                 {
                     Collider[] tmp5 = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
                     foreach (Collider col in tmp5)

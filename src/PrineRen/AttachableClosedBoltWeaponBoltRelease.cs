@@ -42,10 +42,7 @@ namespace PrineRen
                     }
                     else if (!weapon.Interface.m_hand.Input.BYButtonPressed)
                     {
-                        if (bolt.m_isBoltLocked)
-                        {
-                            weapon.IsBoltReleaseButtonHeld = false;
-                        }
+                        weapon.IsBoltReleaseButtonHeld = false;
                         buttonpressed = false;
                     }
                 }

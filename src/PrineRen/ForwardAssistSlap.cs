@@ -37,15 +37,15 @@ namespace PrineRen {
             if (!haveGun) {
                 velLinearWorldL = GM.CurrentMovementManager.Hands[0].Input.VelLinearWorld;
                 velLinearWorldR = GM.CurrentMovementManager.Hands[1].Input.VelLinearWorld;
-                // A slap needs the palm within 0.1 of slapDir, motion within 50 degrees of
+                // A slap needs the palm within slapRange of slapDir, motion within 50 degrees of
                 // slapDir.forward, and speed above speedrequired.
-                if (!Slamed && (Vector3.Distance(GM.CurrentMovementManager.Hands[0].PalmTransform.position, slapDir.position) < 0.1f)
+                if (!Slamed && (Vector3.Distance(GM.CurrentMovementManager.Hands[0].PalmTransform.position, slapDir.position) < slapRange)
                  && (Vector3.Angle(velLinearWorldL, slapDir.forward) < 50) && velLinearWorldL.magnitude > speedrequired) {
                     SM.PlayCoreSound(FVRPooledAudioType.NPCVoice, slap, assistGeo.transform.position);
 
                     Slamed = true;
                 }
-                if (!Slamed && (Vector3.Distance(GM.CurrentMovementManager.Hands[1].PalmTransform.position, slapDir.position) < 0.1f)
+                if (!Slamed && (Vector3.Distance(GM.CurrentMovementManager.Hands[1].PalmTransform.position, slapDir.position) < slapRange)
                  && (Vector3.Angle(velLinearWorldR, slapDir.forward) < 50) && velLinearWorldR.magnitude > speedrequired) {
                     SM.PlayCoreSound(FVRPooledAudioType.NPCVoice, slap, assistGeo.transform.position);
 
@@ -56,7 +56,7 @@ namespace PrineRen {
                 if (gun.m_hand != null) {
                     // With a gun, only the hand not holding it can slap.
                     velLinearWorld = gun.m_hand.OtherHand.Input.VelLinearWorld;
-                    if (!Slamed && (Vector3.Distance(gun.m_hand.OtherHand.PalmTransform.position, slapDir.position) < 0.1f)
+                    if (!Slamed && (Vector3.Distance(gun.m_hand.OtherHand.PalmTransform.position, slapDir.position) < slapRange)
                      && (Vector3.Angle(velLinearWorld, slapDir.forward) < 50) && velLinearWorld.magnitude > speedrequired) {
                         SM.PlayCoreSound(FVRPooledAudioType.NPCVoice, slap, assistGeo.transform.position);
 
@@ -119,9 +119,9 @@ namespace PrineRen {
                     );
 
             }
-            // Reaching 90% of travel counts as a full press, so forwardValue 0.02 triggers at
-            // 0.018. Clearing Slamed afterwards lets the assist return.
-            if (assistGeo.transform.localPosition.z >= forwardValue * 0.9f) {
+            // Reaching 90% of travel during a slap counts as a full press, so forwardValue 0.02
+            // triggers at 0.018. Clearing Slamed afterwards lets the assist return.
+            if (Slamed && assistGeo.transform.localPosition.z >= forwardValue * 0.9f) {
                 if (isStuck) {
                     isStuck = false;
                     if (haveGun) {

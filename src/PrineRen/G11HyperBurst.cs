@@ -77,7 +77,7 @@ namespace PrineRen{
                     eject = true;   }   }
             
             //Eject
-            if(G11.Bolt.gameObject.transform.localEulerAngles.z <= G11.Bolt.Point_Bolt_Rear.localEulerAngles.z+0.01f && eject == true){
+            if(G11.Bolt.gameObject.transform.localPosition.z <= G11.Bolt.Point_Bolt_Rear.localPosition.z+0.01f && eject == true){
                 // The flag is cleared right after, so only one round is ejected per arming.
                 G11.Chamber.EjectRound(G11.RoundPos_Ejection.transform.position, new Vector3(0, 0, 0), new Vector3(0, 0, 0), false);
                 eject = false;  }

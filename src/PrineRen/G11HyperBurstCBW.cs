@@ -183,10 +183,10 @@ namespace PrineRen{
                     three = true;   }
                 if(three == true){
                     isFullAuto = true;  } }
-            // The step that sets three already has the bolt behind the lock point, so this clears
-            // the chain within that same step.
+            // The chain clears once the bolt is forward of the lock point again, so the full-auto
+            // set holds from the step after three until then.
             if(isFullAuto == true && one == true && two == true && three == true ){
-                if(G11.Bolt.gameObject.transform.localPosition.z < G11.Bolt.Point_Bolt_LockPoint.localPosition.z){
+                if(G11.Bolt.gameObject.transform.localPosition.z > G11.Bolt.Point_Bolt_LockPoint.localPosition.z){
                     one = false;
                     two = false;
                     three = false;

@@ -50,6 +50,11 @@ namespace PrineRen
             if (muzzledevice.curMount != null && muzzledevice.curMount.AttachmentsList.Count > 0)
             {
                 firearm = muzzledevice.curMount.Parent.GetComponent<FVRFireArm>();
+                // Nothing is scaled until the originals of a firearm have been captured.
+                if (firearm == null || scaled == false)
+                {
+                    return;
+                }
                 if (firearm.Magazine == null)
                 {
                     magscaled = false;
@@ -70,9 +75,15 @@ namespace PrineRen
                 }
                 this.firearm.gameObject.transform.localScale = scaleoriginal * (1f - (5f * (muzzledevice.CatchRot / 360f))/6f);
             }
-            // With the mount emptied, the next mount captures its originals afresh.
-            if (muzzledevice.curMount != null && muzzledevice.curMount.AttachmentsList.Count < 1)
+            // Off its mount, the device gives the firearm back its original scale and size, and
+            // the next mount captures its originals afresh.
+            if (muzzledevice.curMount == null || muzzledevice.curMount.AttachmentsList.Count < 1)
             {
+                if (firearm != null)
+                {
+                    this.firearm.gameObject.transform.localScale = scaleoriginal;
+                    firearm.Size = size;
+                }
                 firearm = null;
                 
                 scaled = false;
