@@ -89,10 +89,7 @@ namespace PrineRen
                 {
                     textsRot.transform.localEulerAngles = new Vector3(0, 0, 0);
                 }
-            }
 
-            if (pb != null)
-            {
                 if(pb.Health <= 0)
                 {
                     // After the kill, both meters restart at full.
