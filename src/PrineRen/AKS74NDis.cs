@@ -130,16 +130,16 @@ namespace PrineRen
             {
                 if (RecoilSpring.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp1 = RecoilSpring.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp1)
+                    Collider[] springColliders = RecoilSpring.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in springColliders)
                     {
                         col.enabled = false;
                     }
                 }
                 if (Bolt.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp2 = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp2)
+                    Collider[] boltColliders = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in boltColliders)
                     {
                         col.enabled = false;
                     }
@@ -156,8 +156,8 @@ namespace PrineRen
                 {
                     if (RecoilSpring.HasAttachmentsOnIt())
                     {
-                        Collider[] tmp1 = RecoilSpring.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                        foreach (Collider col in tmp1)
+                        Collider[] springColliders = RecoilSpring.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                        foreach (Collider col in springColliders)
                         {
                             col.enabled = true;
                         }
@@ -226,8 +226,8 @@ namespace PrineRen
                 HGC.enabled = false;
                 if (HandGuard.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp3 = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp3)
+                    Collider[] handGuardColliders = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in handGuardColliders)
                     {
                         col.enabled = false;
                     }
@@ -247,8 +247,8 @@ namespace PrineRen
                 {
                     if (HandGuard.HasAttachmentsOnIt())
                     {
-                        Collider[] tmp3 = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                        foreach (Collider col in tmp3)
+                        Collider[] handGuardColliders = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                        foreach (Collider col in handGuardColliders)
                         {
                             col.enabled = true;
                         }
@@ -260,8 +260,8 @@ namespace PrineRen
                 {
                     if (HandGuard.HasAttachmentsOnIt())
                     {
-                        Collider[] tmp3 = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                        foreach (Collider col in tmp3)
+                        Collider[] handGuardColliders = HandGuard.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                        foreach (Collider col in handGuardColliders)
                         {
                             col.enabled = false;
                         }
@@ -278,8 +278,8 @@ namespace PrineRen
             {
                 if (Bolt.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp4 = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp4)
+                    Collider[] boltColliders = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in boltColliders)
                     {
                         col.enabled = false;
                     }
@@ -303,8 +303,8 @@ namespace PrineRen
                 Bolt.enabled = false;
                 if (Bolt.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp5 = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp5)
+                    Collider[] boltColliders = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in boltColliders)
                     {
                         col.enabled = false;
                     }
@@ -316,8 +316,8 @@ namespace PrineRen
                 Bolt.enabled = true;
                 if (Bolt.HasAttachmentsOnIt() && !RecoilSpring.HasAttachmentsOnIt())
                 {
-                    Collider[] tmp5 = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
-                    foreach (Collider col in tmp5)
+                    Collider[] boltColliders = Bolt.AttachmentsList[0].AttachmentInterface.GameObject.GetComponents<Collider>();
+                    foreach (Collider col in boltColliders)
                     {
                         col.enabled = true;
                     }
