@@ -242,10 +242,10 @@ namespace PrineRen
 		private void AxisLookAt(Transform tr_self, Vector3 lookPos, Vector3 directionAxis)
 		{
 			Quaternion rotation = tr_self.rotation;
-			Vector3 from = lookPos - tr_self.position;
-			Vector3 vector = tr_self.rotation * directionAxis;
-			Vector3 axis = Vector3.Cross(vector, from).normalized;
-			float angle = Vector3.Angle(vector, from);
+			Vector3 targetDir = lookPos - tr_self.position;
+			Vector3 fromDir = tr_self.rotation * directionAxis;
+			Vector3 axis = Vector3.Cross(fromDir, targetDir).normalized;
+			float angle = Vector3.Angle(fromDir, targetDir);
 			tr_self.rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 			tr_self.localEulerAngles = new Vector3(0f, tr_self.localEulerAngles.y, 0f);
 		}
