@@ -29,7 +29,7 @@ namespace PrineRen
 
 		private void Awake()
 		{
-			GM.CurrentSceneSettings.ShotFiredEvent += new FVRSceneSettings.ShotFired(this.OnShotFired);
+			GM.CurrentSceneSettings.ShotFiredEvent += this.OnShotFired;
 		}
 
 		private void OnShotFired(FVRFireArm firearm)
@@ -252,7 +252,7 @@ namespace PrineRen
 
 		private void OnDestroy()
 		{
-			GM.CurrentSceneSettings.ShotFiredEvent -= new FVRSceneSettings.ShotFired(this.OnShotFired);
+			GM.CurrentSceneSettings.ShotFiredEvent -= this.OnShotFired;
 		}
 		public bool triggerreset = true;
 
