@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Group F1: the game stand-in: bolts, selectors and shot events.
+// Tests of the bolt, selector and shot-event scripts on the game stand-in.
 public class BoltsAndSelectorsTests : Scene
 {
     private static Transform Pt(float z, string name = "point")

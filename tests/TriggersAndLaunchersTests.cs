@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Group F2: triggers, launchers and guns that fire themselves.
+// Tests of the trigger, launcher and self-firing gun scripts.
 public class TriggersAndLaunchersTests : Scene
 {
     private static T New<T>() where T : Component
