@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using UObject = UnityEngine.Object;
 
-// Group F3: magazines, chambers, feeding and rangefinders.
+// Magazines, chambers, feeding and rangefinders.
 public class MagazinesAndChambersTests : Scene
 {
     private const FireArmRoundClass A = FireArmRoundClass.FMJ30_S;

@@ -6,7 +6,7 @@ using ToxicGasFramework;
 using UnityEngine;
 using Xunit;
 
-// Group G1: worn gear, attachments, hands and the player.
+// Worn gear, attachments, hands and the player.
 public class WornGearTests : Scene
 {
     private static T New<T>(string name = null) where T : Component
