@@ -184,7 +184,7 @@ namespace PrineRen
             }
             curNumber = Mathf.Clamp(curNumber, 0, HopperCapacity);
             // The blend uses a fixed scale: 7 rounds gives 0.7 and 10 rounds gives 1.0.
-            ScrollValue = (float)curNumber * 0.1f;
+            ScrollValue = curNumber * 0.1f;
             ScrollValue = Mathf.Clamp(ScrollValue, 0f, 1f);
             AnimS.SetFloat("Blend", ScrollValue);
             if (Gun != null)
@@ -636,7 +636,7 @@ namespace PrineRen
                 }
             }
             curNumber = Mathf.Clamp(curNumber, 0, HopperCapacity);
-            ScrollValue = (float)curNumber * 0.1f;
+            ScrollValue = curNumber * 0.1f;
             ScrollValue = Mathf.Clamp(ScrollValue, 0f, 1f);
             AnimS.SetFloat("Blend", ScrollValue);
             if (Gun != null)
@@ -662,7 +662,7 @@ namespace PrineRen
 
                     // With a 0.1 s smooth time, a drop from 8 rounds to 0 sweeps down through the
                     // lower indicators instead of jumping straight to none.
-                    magnum = Mathf.SmoothDamp(magnum, (float)Gun.Magazine.m_numRounds, ref magspeed, 0.1f);
+                    magnum = Mathf.SmoothDamp(magnum, Gun.Magazine.m_numRounds, ref magspeed, 0.1f);
                 }
                 else
                 {
