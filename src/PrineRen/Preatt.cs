@@ -13,10 +13,10 @@ namespace PrineRen
         public FVRFireArmAttachmentMount mount;
         void Start()
         {
-            GameObject gameObject = Instantiate(att.GetGameObject(), mount.gameObject.transform.position,mount.gameObject.transform.rotation);
-            if (gameObject.GetComponent<FVRFireArmAttachment>() != null)
+            GameObject spawned = Instantiate(att.GetGameObject(), mount.gameObject.transform.position,mount.gameObject.transform.rotation);
+            if (spawned.GetComponent<FVRFireArmAttachment>() != null)
             {
-                gameObject.GetComponent<FVRFireArmAttachment>().AttachToMount(mount,false);
+                spawned.GetComponent<FVRFireArmAttachment>().AttachToMount(mount,false);
             }
         }
     }
