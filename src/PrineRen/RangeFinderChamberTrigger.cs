@@ -79,24 +79,24 @@ namespace PrineRen
 							SM.PlayCoreSound(FVRPooledAudioType.GenericClose, bip, base.transform.position);
 							ranging = true;
 						}
-						Ray ray2 = new Ray(aperture.position, aperture.forward);
-						RaycastHit raycastHit2;
-						if (Physics.Raycast(ray2, out raycastHit2, 1500f, lm))
+						Ray ray = new Ray(aperture.position, aperture.forward);
+						RaycastHit raycastHit;
+						if (Physics.Raycast(ray, out raycastHit, 1500f, lm))
 						{
-							if (raycastHit2.distance >= 1000f)
+							if (raycastHit.distance >= 1000f)
 							{
 								rangedisplay.text = "999";
 								range = 1000f;
 								return;
 							}
-							if (raycastHit2.distance < 1000f)
+							if (raycastHit.distance < 1000f)
 							{
-								rangedisplay.text = ((int)raycastHit2.distance).ToString();
-								range = raycastHit2.distance + 0.5f;
+								rangedisplay.text = ((int)raycastHit.distance).ToString();
+								range = raycastHit.distance + 0.5f;
 								return;
 							}
 						}
-						else if (!Physics.Raycast(ray2, out raycastHit2))
+						else if (!Physics.Raycast(ray, out raycastHit))
 						{
 							rangedisplay.text = "999";
 							range = 1000f;
