@@ -10,12 +10,12 @@ namespace PrineRen{
         /// local X so the barrel only pitches.
         /// </summary>
         void AxisLookAt(Transform tr_self, Vector3 lookPos, Vector3 directionAxis){
-            Quaternion fromto = tr_self.rotation;
-            Vector3 forw = lookPos - tr_self.position;
+            Quaternion rot = tr_self.rotation;
+            Vector3 dir = lookPos - tr_self.position;
             Vector3 fromDir = tr_self.rotation * directionAxis;
-            Vector3 float3 = Vector3.Cross(fromDir, forw).normalized;
-            float partialfrom = Vector3.Angle(fromDir, forw);
-            tr_self.rotation = Quaternion.AngleAxis(partialfrom, float3) * fromto;
+            Vector3 axis = Vector3.Cross(fromDir, dir).normalized;
+            float angle = Vector3.Angle(fromDir, dir);
+            tr_self.rotation = Quaternion.AngleAxis(angle, axis) * rot;
             tr_self.localEulerAngles = new Vector3(tr_self.localEulerAngles.x, 0, 0);   }
 
             void Update(){
