@@ -311,9 +311,9 @@ namespace PrineRen
 
             Vector3 rotAxis = Vector3.Cross(localDirection, dirVector).normalized;
 
-            float huku = Vector3.Angle(localDirection, dirVector);
+            float angle = Vector3.Angle(localDirection, dirVector);
 
-            tr_self.rotation = Quaternion.AngleAxis(huku, rotAxis) * prevRot;
+            tr_self.rotation = Quaternion.AngleAxis(angle, rotAxis) * prevRot;
 
         }
     }
