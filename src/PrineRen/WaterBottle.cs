@@ -12,7 +12,7 @@ namespace PrineRen
             // the mouth, so a full 100 lasts 200 frames of drinking.
             lquidLeft -= 0.5f;
             audioDrink.SetActive(true);
-            if ((Object)hAt != (Object)null)
+            if (hAt != null)
             {
                 if (isPlayer)
                 {
@@ -46,7 +46,7 @@ namespace PrineRen
                 if (lquidLeft > 0f)
                 {
                     // The sound needs mainobj to be in a hand, but isShaked is set either way.
-                    if ((Object)mainobj.m_hand != (Object)null)
+                    if (mainobj.m_hand != null)
                     {
                         SM.PlayCoreSound(FVRPooledAudioType.Generic, audEvent_Shake, transform.position);
                     }
@@ -63,7 +63,7 @@ namespace PrineRen
             if (dis.activeInHierarchy)
             {
                 // Mouth point: 0.2 below the head along the head's own up axis.
-                var vector = GM.CurrentPlayerBody.Head.transform.position + GM.CurrentPlayerBody.Head.transform.up * -0.2f;
+                var mouthPos = GM.CurrentPlayerBody.Head.transform.position + GM.CurrentPlayerBody.Head.transform.up * -0.2f;
                 // Below 0.05 the bottle counts as upright, so pouring and drinking both stop.
                 if (weightInWater.transform.localPosition.z < 0.05f)
                 {
@@ -76,7 +76,7 @@ namespace PrineRen
                 if (weightInWater.transform.localPosition.z >= 0.05f)
                 {
                     // Within 0.25 of the mouth point the bottle drinks instead of pouring.
-                    if (Vector3.Distance(bottleMuzzle.position, vector) <= 0.25f)
+                    if (Vector3.Distance(bottleMuzzle.position, mouthPos) <= 0.25f)
                     {
                         if (lquidLeft > 0f)
                         {
@@ -90,7 +90,7 @@ namespace PrineRen
                             thisStuff.SetActive(false);
                         }
                     }
-                    else if (Vector3.Distance(bottleMuzzle.position, vector) > 0.25f)
+                    else if (Vector3.Distance(bottleMuzzle.position, mouthPos) > 0.25f)
                     {
                         if (lquidLeft > 0f)
                         {
