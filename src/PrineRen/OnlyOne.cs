@@ -15,18 +15,17 @@ namespace PrineRen
         private void OnEnable()
         {
             var num = 0;
-            foreach (FVRPhysicalObject u in FindObjectsOfType(typeof(FVRPhysicalObject)))
+            foreach (FVRPhysicalObject obj in FindObjectsOfType(typeof(FVRPhysicalObject)))
             {
-                FVRPhysicalObject fvrphysicalObjects = (FVRPhysicalObject)u;
                 num += 1;
                 // Compares by name only. The object always finds itself in the search and is
                 // skipped by the identity check.
-                if (fvrphysicalObjects.gameObject.name == base.gameObject.name)
+                if (obj.gameObject.name == base.gameObject.name)
                 {
-                    if (fvrphysicalObjects.gameObject == base.gameObject)
+                    if (obj.gameObject == base.gameObject)
                     {
                     }
-                    else if (fvrphysicalObjects.gameObject != base.gameObject)
+                    else if (obj.gameObject != base.gameObject)
                     {
                         Destroy(base.gameObject);
                     }                  
