@@ -10,7 +10,7 @@ namespace PrineRen
     public class BezierUtils
     {
         //贝塞尔环计算
-        private static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+        private static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
         {
             // Quadratic Bezier: (1-t)^2·p0 + 2(1-t)t·p1 + t^2·p2.
             var u = 1 - t;
@@ -33,7 +33,7 @@ namespace PrineRen
             {
 
                 float t = i / (float)segmentNum;
-                paths[i - 1] = CalculateCubicBezierPoint(t, startPoint, controlPoint, endPoint);
+                paths[i - 1] = CalculateQuadraticBezierPoint(t, startPoint, controlPoint, endPoint);
                 Debug.Log(paths[i - 1]);
             }
 
