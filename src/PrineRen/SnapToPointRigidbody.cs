@@ -32,14 +32,14 @@ namespace PrineRen
             {
                 // Pull strength grows from 1 at the start to 35 at dropTimer 1, so the ease speeds
                 // up near the end.
-                float num = Mathf.Pow(35f, dropTimer);
+                float pull = Mathf.Pow(35f, dropTimer);
                 body.velocity = Vector3.Lerp(body.velocity, Vector3.zero, Time.fixedDeltaTime * 4f);
                 if (body.useGravity)
                 {
                     body.AddForce(-Physics.gravity);
                 }
-                transform.position = Vector3.Lerp(transform.position, snapTo.position, Time.fixedDeltaTime * num * 3f);
-                transform.rotation = Quaternion.Slerp(transform.rotation, snapTo.rotation, Time.fixedDeltaTime * num * 2f);
+                transform.position = Vector3.Lerp(transform.position, snapTo.position, Time.fixedDeltaTime * pull * 3f);
+                transform.rotation = Quaternion.Slerp(transform.rotation, snapTo.rotation, Time.fixedDeltaTime * pull * 2f);
             }
         }
 
