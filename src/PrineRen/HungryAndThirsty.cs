@@ -80,12 +80,12 @@ namespace PrineRen
             // x. With no player body there is no hand, and the text stays as it is.
             if (pb != null)
             {
-                Vector3 bodyCenter = GM.CurrentPlayerBody.LeftHand.transform.position;
-                if (Vector3.Distance(transform.position, bodyCenter) <= 0.15f)
+                Vector3 leftHandPos = GM.CurrentPlayerBody.LeftHand.transform.position;
+                if (Vector3.Distance(transform.position, leftHandPos) <= 0.15f)
                 {
                     textsRot.transform.localEulerAngles = new Vector3(90, 0, 0);
                 }
-                else if (Vector3.Distance(transform.position, bodyCenter) > 0.15f)
+                else if (Vector3.Distance(transform.position, leftHandPos) > 0.15f)
                 {
                     textsRot.transform.localEulerAngles = new Vector3(0, 0, 0);
                 }
