@@ -104,8 +104,7 @@ namespace PrineRen
             Vector3 forward = tr_self.rotation * directionAxis;
             Vector3 axis = Vector3.Cross(forward, dir).normalized;
             float angle = Vector3.Angle(forward, dir);
-            Quaternion rotation = Quaternion.AngleAxis(angle, axis) * rot;
-            tr_self.rotation = rotation;
+            tr_self.rotation = Quaternion.AngleAxis(angle, axis) * rot;
             tr_self.localEulerAngles = new Vector3(tr_self.localEulerAngles.x, 0, 0);
         }
         void Update()
