@@ -142,12 +142,12 @@ namespace PrineRen
                 ParticleSystem.Particle particle= m_Particles[i];
 
                 // 相当于一个微小的速度增量
-                float oveAttrac = 0.2f;
+                float maxOffset = 0.2f;
                 // Each particle moves at most 0.2 per frame before scaling, so at most 0.19 after
                 // the 0.95 scale.
-                if (velocityOffsets[i].magnitude > oveAttrac)
+                if (velocityOffsets[i].magnitude > maxOffset)
                 {
-                    velocityOffsets[i] = velocityOffsets[i].normalized * oveAttrac;
+                    velocityOffsets[i] = velocityOffsets[i].normalized * maxOffset;
                 }
                 // The offset goes straight into position, not velocity.
                 particle.position += velocityOffsets[i] * appliedScale;
