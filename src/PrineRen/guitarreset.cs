@@ -5,7 +5,7 @@ public class guitarreset : MonoBehaviour{
 
     public AudioSource song;
     public GameObject rot;
-    bool is45 = false;
+    bool isUnder45 = false;
 
         private void Start(){
 
@@ -14,18 +14,18 @@ public class guitarreset : MonoBehaviour{
         private void over45(){
             // Crossing above 45 stops the song once. Returning below 45 restarts it at the
             // beginning, left paused.
-            if(is45 == true){
+            if(isUnder45 == true){
                 song.Stop(); }
 
-            is45 = false;
+            isUnder45 = false;
         }
 
         private void under45(){
-            if(is45 == false){
+            if(isUnder45 == false){
                 song.Play();
                 song.Pause(); }
 
-            is45 = true;
+            isUnder45 = true;
         }
 
         private void Update(){
