@@ -4,7 +4,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Group T3: the sentry, shot timers, dice, loot and cargo zones.
+// Tests of the sentry, shot timers, dice, loot and cargo zones.
 public class SentryTimersLootTests : Scene
 {
     // Every gun the scene heard fire, in order.

@@ -4,7 +4,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Group T1: targets, explosives, arrows and portals.
+// Tests of the targets, explosives, arrows and portals.
 public class TargetsAndExplosivesTests : Scene
 {
     private static Damage Shot(float blunt, Vector3 point, Damage.DamageClass c = Damage.DamageClass.Projectile)
