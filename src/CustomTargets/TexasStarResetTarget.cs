@@ -41,10 +41,10 @@ namespace CustomTargets
             if (this.m_refireTick <= 0f)
             {
                 this.m_refireTick = this.HitSoundRefireDelay;
-                float num = Vector3.Distance(base.transform.position, GM.CurrentPlayerBody.Head.position);
+                float distance = Vector3.Distance(base.transform.position, GM.CurrentPlayerBody.Head.position);
                 // Same delay as the plates: travel time at 343 m/s plus 0.04 s.
-                float num2 = num / 343f;
-                SM.PlayCoreSoundDelayedOverrides(this.AudioPoolType, this.ResetSound, base.transform.position, this.ResetSound.VolumeRange * soundMultiplier, this.ResetSound.PitchRange, num2 + 0.04f);
+                float delay = distance / 343f;
+                SM.PlayCoreSoundDelayedOverrides(this.AudioPoolType, this.ResetSound, base.transform.position, this.ResetSound.VolumeRange * soundMultiplier, this.ResetSound.PitchRange, delay + 0.04f);
             }
         }
 

@@ -76,11 +76,11 @@ namespace CustomTargets
             if (this.m_refireTick <= 0f)
             {
                 this.m_refireTick = this.HitSoundRefireDelay;
-                float num = Vector3.Distance(base.transform.position, GM.CurrentPlayerBody.Head.position);
+                float distance = Vector3.Distance(base.transform.position, GM.CurrentPlayerBody.Head.position);
                 // Delays the hit sound by its travel time at 343 m/s, plus 0.04 s. For example
                 // 34.3 m gives a 0.14 s delay.
-                float num2 = num / 343f;
-                SM.PlayCoreSoundDelayedOverrides(this.AudioPoolType, this.HitSounds, base.transform.position, this.HitSounds.VolumeRange * soundMultiplier, this.HitSounds.PitchRange, num2 + 0.04f);
+                float delay = distance / 343f;
+                SM.PlayCoreSoundDelayedOverrides(this.AudioPoolType, this.HitSounds, base.transform.position, this.HitSounds.VolumeRange * soundMultiplier, this.HitSounds.PitchRange, delay + 0.04f);
             }
         }
 

@@ -89,14 +89,14 @@ namespace PrineRen
         public CustomTargets.TexasStar TS;
         void FixedUpdate()
         {
-            CustomTargets.TexasStarTarget[] Ts = gameObject.GetComponentsInChildren<CustomTargets.TexasStarTarget>();
+            CustomTargets.TexasStarTarget[] plates = gameObject.GetComponentsInChildren<CustomTargets.TexasStarTarget>();
             if (gameObject.GetComponentInChildren<TexasHook>() == null)
             {
                 TS.enabled = false;
             }
-            else if (gameObject.GetComponentInChildren<TexasHook>() != null && Ts.Length >= 5)
+            else if (gameObject.GetComponentInChildren<TexasHook>() != null && plates.Length >= 5)
             {
-                TS.Targets = Ts;
+                TS.Targets = plates;
                 TS.enabled = true;
             }
         }
