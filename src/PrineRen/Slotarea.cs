@@ -20,26 +20,26 @@ namespace PrineRen
 
 		private void OnTriggerStay(Collider other)
 		{
-			GameObject gameObject = other.gameObject;
-			FVRPhysicalObject component = gameObject.GetComponent<FVRPhysicalObject>();
+			GameObject obj = other.gameObject;
+			FVRPhysicalObject physObj = obj.GetComponent<FVRPhysicalObject>();
 			// Skips parent itself, held objects and objects already in a quickbelt slot, so only a
 			// free, released object is grabbed.
-			if (component != null && gameObject != this.parent && component.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && !component.m_isHeld && !(component.m_quickbeltSlot != null))
+			if (physObj != null && obj != this.parent && physObj.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && !physObj.m_isHeld && !(physObj.m_quickbeltSlot != null))
 			{
-                float num = Vector3.Distance(component.transform.position, GM.CurrentPlayerBody.LeftHand.transform.position);
-                float num2 = Vector3.Distance(component.transform.position, GM.CurrentPlayerBody.RightHand.transform.position);
+                float leftHandDist = Vector3.Distance(physObj.transform.position, GM.CurrentPlayerBody.LeftHand.transform.position);
+                float rightHandDist = Vector3.Distance(physObj.transform.position, GM.CurrentPlayerBody.RightHand.transform.position);
                 // An object is grabbed only within 0.25 units of either hand, so items dropped
                 // elsewhere inside the zone stay loose.
-                if (num < 0.25f || num2 < 0.25f)
+                if (leftHandDist < 0.25f || rightHandDist < 0.25f)
 				{
-					Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
-					if (component2 != null)
+					Rigidbody rb = obj.GetComponent<Rigidbody>();
+					if (rb != null)
 					{
 						// Parenting keeps the frozen object moving with parent; kinematic without
 						// gravity stops it falling out of the zone.
-						gameObject.transform.SetParent(this.parent.transform);
-						component2.useGravity = false;
-						component2.isKinematic = true;
+						obj.transform.SetParent(this.parent.transform);
+						rb.useGravity = false;
+						rb.isKinematic = true;
 					}
 				}
 			}
@@ -47,20 +47,20 @@ namespace PrineRen
 
 		private void OnTriggerExit(Collider other)
 		{
-			GameObject gameObject = other.gameObject;
-			FVRPhysicalObject component = gameObject.GetComponent<FVRPhysicalObject>();
+			GameObject obj = other.gameObject;
+			FVRPhysicalObject physObj = obj.GetComponent<FVRPhysicalObject>();
 			// Runs only when the object is being held as it leaves, so a still-frozen object is
 			// never released here.
-			if (component != null && gameObject != this.parent && component.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && component.m_isHeld && !(component.m_quickbeltSlot != null))
+			if (physObj != null && obj != this.parent && physObj.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && physObj.m_isHeld && !(physObj.m_quickbeltSlot != null))
 			{
-				Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
-				if (component2 != null)
+				Rigidbody rb = obj.GetComponent<Rigidbody>();
+				if (rb != null)
 				{
-					gameObject.transform.SetParent(null);
+					obj.transform.SetParent(null);
 					// Restores normal physics so the carried object falls and collides again once
 					// it is out of the zone.
-					component2.useGravity = true;
-					component2.isKinematic = false;
+					rb.useGravity = true;
+					rb.isKinematic = false;
 				}
 			}
 		}

@@ -20,37 +20,37 @@ namespace PrineRen
 
 		private void OnTriggerStay(Collider other)
 		{
-			GameObject gameObject = other.gameObject;
-			FVRPhysicalObject component = gameObject.GetComponent<FVRPhysicalObject>();
+			GameObject obj = other.gameObject;
+			FVRPhysicalObject physObj = obj.GetComponent<FVRPhysicalObject>();
 			// Fires every physics step while inside, so an object let go inside the zone is caught
 			// on the next step.
-			if (component != null && gameObject != this.parent && component.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && !component.m_isHeld && !(component.m_quickbeltSlot != null))
+			if (physObj != null && obj != this.parent && physObj.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && !physObj.m_isHeld && !(physObj.m_quickbeltSlot != null))
 			{
-				Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
-				if (component2 != null)
+				Rigidbody rb = obj.GetComponent<Rigidbody>();
+				if (rb != null)
 				{
-					gameObject.transform.SetParent(this.parent.transform);
-					component2.useGravity = false;
-					component2.isKinematic = true;
+					obj.transform.SetParent(this.parent.transform);
+					rb.useGravity = false;
+					rb.isKinematic = true;
 				}
 			}
 		}
 
 		private void OnTriggerExit(Collider other)
 		{
-			GameObject gameObject = other.gameObject;
-			FVRPhysicalObject component = gameObject.GetComponent<FVRPhysicalObject>();
+			GameObject obj = other.gameObject;
+			FVRPhysicalObject physObj = obj.GetComponent<FVRPhysicalObject>();
 			// Only objects held as they leave are released; an unheld object keeps its frozen
 			// state.
-			if (component != null && gameObject != this.parent && component.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && component.m_isHeld && !(component.m_quickbeltSlot != null))
+			if (physObj != null && obj != this.parent && physObj.QBSlotType == FVRQuickBeltSlot.QuickbeltSlotType.Standard && physObj.m_isHeld && !(physObj.m_quickbeltSlot != null))
 			{
-				Rigidbody component2 = gameObject.GetComponent<Rigidbody>();
-				if (component2 != null)
+				Rigidbody rb = obj.GetComponent<Rigidbody>();
+				if (rb != null)
 				{
 					// The object is detached from parent, so it no longer moves with it.
-					gameObject.transform.SetParent(null);
-					component2.useGravity = true;
-					component2.isKinematic = false;
+					obj.transform.SetParent(null);
+					rb.useGravity = true;
+					rb.isKinematic = false;
 				}
 			}
 		}
