@@ -186,37 +186,37 @@ namespace PrineRen
 			if (Mathf.Round(laddersight.transform.localEulerAngles.x) == 90 && this.IsRopeFree && this.m_hasBeenThrown && !this.m_hasLanded)
 			{
 				Vector3 position = this.RopePoint.position;
-				Vector3 a = this.currentRopePoint - position;
-				if (Physics.Raycast(position, a.normalized, out this.m_hit, a.magnitude, this.LM_Grapple))
+				Vector3 toAnchor = this.currentRopePoint - position;
+				if (Physics.Raycast(position, toAnchor.normalized, out this.m_hit, toAnchor.magnitude, this.LM_Grapple))
 				{
 					// The new anchor sits 0.025 off the surface along its normal so the next ray
 					// does not start inside the same collider.
-					Vector3 vector = this.m_hit.point + this.m_hit.normal * 0.025f;
-					Vector3 a2 = vector - this.currentRopePoint;
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.RopeLengthPrefab, vector, Quaternion.LookRotation(-a2, Vector3.up));
-					gameObject.transform.localScale = new Vector3(1f, 1f, a2.magnitude);
-					FVRHandGrabPoint fvrhandGrabPoint = null;
+					Vector3 bendPoint = this.m_hit.point + this.m_hit.normal * 0.025f;
+					Vector3 segment = bendPoint - this.currentRopePoint;
+					GameObject ropeLength = UnityEngine.Object.Instantiate<GameObject>(this.RopeLengthPrefab, bendPoint, Quaternion.LookRotation(-segment, Vector3.up));
+					ropeLength.transform.localScale = new Vector3(1f, 1f, segment.magnitude);
+					FVRHandGrabPoint lastGrabPoint = null;
 					if (this.m_ropeLengths.Count > 0)
 					{
-						fvrhandGrabPoint = this.m_ropeLengths[this.m_ropeLengths.Count - 1].GetComponent<FVRHandGrabPoint>();
+						lastGrabPoint = this.m_ropeLengths[this.m_ropeLengths.Count - 1].GetComponent<FVRHandGrabPoint>();
 					}
-					FVRHandGrabPoint fvrhandGrabPoint2 = gameObject.GetComponent<FVRHandGrabPoint>();
-					this.m_ropeLengths.Add(gameObject);
+					FVRHandGrabPoint newGrabPoint = ropeLength.GetComponent<FVRHandGrabPoint>();
+					this.m_ropeLengths.Add(ropeLength);
 					// Neighbouring segments link their grab points both ways so a hand can climb
 					// from one segment to the next.
-					if (fvrhandGrabPoint != null && fvrhandGrabPoint2 != null)
+					if (lastGrabPoint != null && newGrabPoint != null)
 					{
-						fvrhandGrabPoint.ConnectedGrabPoint_Base = fvrhandGrabPoint2;
-						fvrhandGrabPoint2.ConnectedGrabPoint_End = fvrhandGrabPoint;
+						lastGrabPoint.ConnectedGrabPoint_Base = newGrabPoint;
+						newGrabPoint.ConnectedGrabPoint_End = lastGrabPoint;
 					}
 					this.FakeRopeLength.SetActive(false);
-					this.finalRopePoints.Add(vector);
-					this.currentRopePoint = vector;
+					this.finalRopePoints.Add(bendPoint);
+					this.currentRopePoint = bendPoint;
 				}
 				else
 				{
-					this.FakeRopeLength.transform.rotation = Quaternion.LookRotation(a, Vector3.up);
-					this.FakeRopeLength.transform.localScale = new Vector3(1f, 1f, a.magnitude);
+					this.FakeRopeLength.transform.rotation = Quaternion.LookRotation(toAnchor, Vector3.up);
+					this.FakeRopeLength.transform.localScale = new Vector3(1f, 1f, toAnchor.magnitude);
 					this.FakeRopeLength.SetActive(true);
 				}
 			}
@@ -249,20 +249,20 @@ namespace PrineRen
 				// Freezing the arrow turns it into a fixed anchor for the final segment back to
 				// the last bend.
 				this.RootRigidbody.isKinematic = true;
-				Vector3 a = this.RopePoint.position - this.currentRopePoint;
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.RopeLengthPrefab, this.RopePoint.position, Quaternion.LookRotation(-a, Vector3.up));
-				gameObject.transform.localScale = new Vector3(1f, 1f, a.magnitude);
-				FVRHandGrabPoint fvrhandGrabPoint = null;
+				Vector3 segment = this.RopePoint.position - this.currentRopePoint;
+				GameObject ropeLength = UnityEngine.Object.Instantiate<GameObject>(this.RopeLengthPrefab, this.RopePoint.position, Quaternion.LookRotation(-segment, Vector3.up));
+				ropeLength.transform.localScale = new Vector3(1f, 1f, segment.magnitude);
+				FVRHandGrabPoint lastGrabPoint = null;
 				if (this.m_ropeLengths.Count > 0)
 				{
-					fvrhandGrabPoint = this.m_ropeLengths[this.m_ropeLengths.Count - 1].GetComponent<FVRHandGrabPoint>();
+					lastGrabPoint = this.m_ropeLengths[this.m_ropeLengths.Count - 1].GetComponent<FVRHandGrabPoint>();
 				}
-				FVRHandGrabPoint fvrhandGrabPoint2 = gameObject.GetComponent<FVRHandGrabPoint>();
-				this.m_ropeLengths.Add(gameObject);
-				if (fvrhandGrabPoint != null && fvrhandGrabPoint2 != null)
+				FVRHandGrabPoint newGrabPoint = ropeLength.GetComponent<FVRHandGrabPoint>();
+				this.m_ropeLengths.Add(ropeLength);
+				if (lastGrabPoint != null && newGrabPoint != null)
 				{
-					fvrhandGrabPoint.ConnectedGrabPoint_Base = fvrhandGrabPoint2;
-					fvrhandGrabPoint2.ConnectedGrabPoint_End = fvrhandGrabPoint;
+					lastGrabPoint.ConnectedGrabPoint_Base = newGrabPoint;
+					newGrabPoint.ConnectedGrabPoint_End = lastGrabPoint;
 				}
 				this.currentRopePoint = this.RopePoint.position;
 				this.finalRopePoints.Add(this.currentRopePoint);
