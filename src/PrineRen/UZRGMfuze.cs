@@ -15,11 +15,11 @@ namespace PrineRen
 				fvrfireArmAttachment.DetachFromMount();
 				Destroy(fvrfireArmAttachment.gameObject);
 			}
-			GameObject gameObject = Instantiate<GameObject>(plug.GetGameObject(), mount.Point_Front.gameObject.transform.position, mount.Point_Front.gameObject.transform.rotation);
-			if (gameObject.GetComponent<Suppressor>() != null)
+			GameObject newPlug = Instantiate<GameObject>(plug.GetGameObject(), mount.Point_Front.gameObject.transform.position, mount.Point_Front.gameObject.transform.rotation);
+			if (newPlug.GetComponent<Suppressor>() != null)
 			{
-				gameObject.GetComponent<Suppressor>().AttachToMount(mount, false);
-				gameObject.GetComponent<Suppressor>().CatchRot = 360f;
+				newPlug.GetComponent<Suppressor>().AttachToMount(mount, false);
+				newPlug.GetComponent<Suppressor>().CatchRot = 360f;
 			}
 		}
 
@@ -81,15 +81,15 @@ namespace PrineRen
 							if ((Fuzerot.transform.localEulerAngles.z < 360f) & (Fuzerot.transform.localEulerAngles.z > 357.5f) && snaped)
 							{
 								mount.AttachmentsList[0].DisableOnAttached.SetActive(false);
-								GameObject gameObject = Instantiate<GameObject>(realnade.GetGameObject(), thisobj.gameObject.transform.position, thisobj.gameObject.transform.rotation);
+								GameObject armedNade = Instantiate<GameObject>(realnade.GetGameObject(), thisobj.gameObject.transform.position, thisobj.gameObject.transform.rotation);
 								if (thisobj.m_isHeld)
 								{
-									FVRViveHand m_hand = thisobj.m_hand;
+									FVRViveHand hand = thisobj.m_hand;
 									thisobj.ForceBreakInteraction();
-									if (gameObject.gameObject.GetComponent<PinnedGrenade>() != null)
+									if (armedNade.GetComponent<PinnedGrenade>() != null)
 									{
-										m_hand.ForceSetInteractable(gameObject.gameObject.GetComponent<PinnedGrenade>());
-										gameObject.gameObject.GetComponent<PinnedGrenade>().BeginInteraction(m_hand);
+										hand.ForceSetInteractable(armedNade.GetComponent<PinnedGrenade>());
+										armedNade.GetComponent<PinnedGrenade>().BeginInteraction(hand);
 									}
 								}
 								Destroy(base.gameObject);
