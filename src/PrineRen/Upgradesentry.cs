@@ -1171,14 +1171,14 @@ namespace PrineRen
         /// </summary>
         private void XAxisLookAt(Transform tr_self, Vector3 lookPos, Vector3 directionAxis)
         {
-            Quaternion quaternion = tr_self.rotation;
-            Vector3 from = lookPos - tr_self.position;
-            Vector3 vector = tr_self.rotation * directionAxis;
-            Vector3 normalized = Vector3.Cross(vector, from).normalized;
-            float angle = Vector3.Angle(vector, from);
+            Quaternion fromRot = tr_self.rotation;
+            Vector3 lookDirection = lookPos - tr_self.position;
+            Vector3 selfDirection = tr_self.rotation * directionAxis;
+            Vector3 cross = Vector3.Cross(selfDirection, lookDirection).normalized;
+            float angle = Vector3.Angle(selfDirection, lookDirection);
             // The rotation is applied in world space on top of the current one; the zeroing below
             // then discards the other axes in local space.
-            tr_self.rotation = Quaternion.AngleAxis(angle, normalized) * quaternion;
+            tr_self.rotation = Quaternion.AngleAxis(angle, cross) * fromRot;
             tr_self.localEulerAngles = new Vector3(tr_self.localEulerAngles.x, 0f, 0f);
         }
 
@@ -1188,12 +1188,12 @@ namespace PrineRen
         /// </summary>
         private void YAxisLookAt(Transform tr_self, Vector3 lookPos, Vector3 directionAxis)
         {
-            Quaternion quaternion = tr_self.rotation;
-            Vector3 from = lookPos - tr_self.position;
-            Vector3 vector = tr_self.rotation * directionAxis;
-            Vector3 normalized = Vector3.Cross(vector, from).normalized;
-            float angle = Vector3.Angle(vector, from);
-            tr_self.rotation = Quaternion.AngleAxis(angle, normalized) * quaternion;
+            Quaternion fromRot = tr_self.rotation;
+            Vector3 lookDirection = lookPos - tr_self.position;
+            Vector3 selfDirection = tr_self.rotation * directionAxis;
+            Vector3 cross = Vector3.Cross(selfDirection, lookDirection).normalized;
+            float angle = Vector3.Angle(selfDirection, lookDirection);
+            tr_self.rotation = Quaternion.AngleAxis(angle, cross) * fromRot;
             tr_self.localEulerAngles = new Vector3(0f, tr_self.localEulerAngles.y, 0f);
         }
 
