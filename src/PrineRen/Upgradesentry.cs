@@ -1203,25 +1203,25 @@ namespace PrineRen
             // Candidates are gathered within 50 units of FireArm on LatchingMask, and colliders
             // are collapsed to their attached rigidbodies so a multi-collider body is examined
             // once; colliders with no rigidbody are dropped.
-            Collider[] array = Physics.OverlapSphere(FireArm.transform.position, 50f, LatchingMask);
-            List<Rigidbody> list = new List<Rigidbody>();
-            int num = 0;
-            while (num < array.Length)
+            Collider[] colliders = Physics.OverlapSphere(FireArm.transform.position, 50f, LatchingMask);
+            List<Rigidbody> bodies = new List<Rigidbody>();
+            int i = 0;
+            while (i < colliders.Length)
             {
-                if (array[num].attachedRigidbody != null && !list.Contains(array[num].attachedRigidbody))
+                if (colliders[i].attachedRigidbody != null && !bodies.Contains(colliders[i].attachedRigidbody))
                 {
-                    list.Add(array[num].attachedRigidbody);
+                    bodies.Add(colliders[i].attachedRigidbody);
                 }
-                num++;
+                i++;
             }
-            SosigLink sosigLink = null;
-            float num5 = 360f;
+            SosigLink target = null;
+            float targetAngle = 360f;
             // Each visible candidate overwrites the previous pick, so the result is the last
             // qualifying body in overlap order, not the nearest one and not the one closest to the
             // aim. The method returns null when nothing qualifies.
-            for (int num6 = 0; num6 < list.Count; num6++)
+            for (int j = 0; j < bodies.Count; j++)
             {
-                SosigLink component = list[num6].GetComponent<SosigLink>();
+                SosigLink link = bodies[j].GetComponent<SosigLink>();
                 // With no team manager in the scene, every living sosig is a target. With one
                 // present, only sosigs whose IFF is in the blue list are targeted, which pairs
                 // with Start giving this turret's AI entities the first red IFF.
@@ -1229,28 +1229,28 @@ namespace PrineRen
                 {
                     
 
-                    if (component != null && component.S.BodyState != Sosig.SosigBodyState.Dead)
+                    if (link != null && link.S.BodyState != Sosig.SosigBodyState.Dead)
                     {
                         
-                        Vector3 to = list[num6].transform.position - FireArm.transform.position;
-                        float num7 = Vector3.Angle(to, FireArm.transform.forward);
-                        Sosig s = component.S;
-                        SosigLink sosigLink2;
-                        if (num7 <= 360f)
+                        Vector3 to = bodies[j].transform.position - FireArm.transform.position;
+                        float angle = Vector3.Angle(to, FireArm.transform.forward);
+                        Sosig s = link.S;
+                        SosigLink aimLink;
+                        if (angle <= 360f)
                         {
-                            sosigLink2 = s.Links[0];
+                            aimLink = s.Links[0];
                         }
                         else
                         {
-                            sosigLink2 = s.Links[1];
+                            aimLink = s.Links[1];
                         }
                         // The sight line runs from FireArm to the chosen link and ignores
                         // triggers, so trigger volumes on BlockingMask never hide a target; any
                         // solid blocker rejects the candidate.
-                        if (!Physics.Linecast(FireArm.transform.position, sosigLink2.transform.position, BlockingMask, QueryTriggerInteraction.Ignore))
+                        if (!Physics.Linecast(FireArm.transform.position, aimLink.transform.position, BlockingMask, QueryTriggerInteraction.Ignore))
                         {
-                           sosigLink = sosigLink2;
-                           num5 = num7;
+                           target = aimLink;
+                           targetAngle = angle;
                            
                         }
                     }
@@ -1259,32 +1259,32 @@ namespace PrineRen
                 {
                     
                     
-                    if (component != null && component.S.BodyState != Sosig.SosigBodyState.Dead && TMM.IFFsBlue.Contains(component.S.GetIFF()))
+                    if (link != null && link.S.BodyState != Sosig.SosigBodyState.Dead && TMM.IFFsBlue.Contains(link.S.GetIFF()))
                     {
                         
-                        Vector3 to = list[num6].transform.position - FireArm.transform.position;
-                        float num7 = Vector3.Angle(to, FireArm.transform.forward);
-                        Sosig s = component.S;
-                        SosigLink sosigLink2;
-                        if (num7 <= 360f)
+                        Vector3 to = bodies[j].transform.position - FireArm.transform.position;
+                        float angle = Vector3.Angle(to, FireArm.transform.forward);
+                        Sosig s = link.S;
+                        SosigLink aimLink;
+                        if (angle <= 360f)
                         {
-                            sosigLink2 = s.Links[0];
+                            aimLink = s.Links[0];
                         }
                         else
                         {
-                            sosigLink2 = s.Links[1];
+                            aimLink = s.Links[1];
                         }
-                        if (!Physics.Linecast(FireArm.transform.position, sosigLink2.transform.position, BlockingMask, QueryTriggerInteraction.Ignore))
+                        if (!Physics.Linecast(FireArm.transform.position, aimLink.transform.position, BlockingMask, QueryTriggerInteraction.Ignore))
                         {
-                            sosigLink = sosigLink2;
-                            num5 = num7;
+                            target = aimLink;
+                            targetAngle = angle;
                             
                         }
 
                     }
                 }
             }
-            return sosigLink;
+            return target;
         }
         public Rigidbody main;
 
