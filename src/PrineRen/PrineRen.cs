@@ -76,7 +76,7 @@ namespace PrineRen
                 if (trigger.transform.localEulerAngles.x > 10 && !isFired)
                 {
                     RaycastHit hit;
-                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, (int)lm);
+                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, lm);
                     if (hit.rigidbody != null)
                     {
                         // The first hit picks body A and the second shot picks body B and makes
@@ -127,7 +127,7 @@ namespace PrineRen
                 if (trigger.transform.localEulerAngles.x > 10 && !isFired)
                 {
                     RaycastHit hit;
-                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, (int)lm);
+                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, lm);
                     if (hit.rigidbody != null)
                     {
                         if (objA == null)
@@ -170,7 +170,7 @@ namespace PrineRen
                 if (trigger.transform.localEulerAngles.x > 10 && !isFired)
                 {
                     RaycastHit hit;
-                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, (int)lm);
+                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, lm);
                     if (hit.rigidbody != null)
                     {
                         if (objA == null)
@@ -221,7 +221,7 @@ namespace PrineRen
                 if (trigger.transform.localEulerAngles.x > 10 && !isFired)
                 {
                     RaycastHit hit;
-                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, (int)lm);
+                    Physics.Raycast(muzzle.position, muzzle.forward, out hit, 1000, lm);
                     if (hit.rigidbody != null)
                     {
                         // VelocityChange ignores mass, so every body gets the same 20 m/s push
