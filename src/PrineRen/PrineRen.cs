@@ -90,19 +90,19 @@ namespace PrineRen
                             objB = hit.rigidbody.gameObject;
                             if(objB != objA)
                             {
-                                ConfigurableJoint hinge = objB.AddComponent<ConfigurableJoint>();
+                                ConfigurableJoint joint = objB.AddComponent<ConfigurableJoint>();
 
-                                hinge.connectedBody = objA.GetComponent<Rigidbody>();
-                                hinge.xMotion = ConfigurableJointMotion.Locked;
-                                hinge.yMotion = ConfigurableJointMotion.Locked;
+                                joint.connectedBody = objA.GetComponent<Rigidbody>();
+                                joint.xMotion = ConfigurableJointMotion.Locked;
+                                joint.yMotion = ConfigurableJointMotion.Locked;
                                 // Locking only the linear motion leaves all three rotation axes
                                 // free, so this acts as a ball pivot.
-                                hinge.zMotion = ConfigurableJointMotion.Locked;
+                                joint.zMotion = ConfigurableJointMotion.Locked;
 
-                                ToolGunLine LR = objB.AddComponent<ToolGunLine>();
-                                LR.objA = objA;
-                                LR.objB = objB;
-                                LR.mat = mathinge;
+                                ToolGunLine line = objB.AddComponent<ToolGunLine>();
+                                line.objA = objA;
+                                line.objB = objB;
+                                line.mat = mathinge;
                             }
                             objA = null;
                             objB = null;
@@ -139,15 +139,15 @@ namespace PrineRen
                             objB = hit.rigidbody.gameObject;
                             if (objB != objA)
                             {
-                                FixedJoint hinge = objB.AddComponent<FixedJoint>();
+                                FixedJoint joint = objB.AddComponent<FixedJoint>();
 
-                                hinge.connectedBody = objA.GetComponent<Rigidbody>();
+                                joint.connectedBody = objA.GetComponent<Rigidbody>();
 
 
-                                ToolGunLine LR = objB.AddComponent<ToolGunLine>();
-                                LR.objA = objA;
-                                LR.objB = objB;
-                                LR.mat = matfixed;
+                                ToolGunLine line = objB.AddComponent<ToolGunLine>();
+                                line.objA = objA;
+                                line.objB = objB;
+                                line.mat = matfixed;
                             }
                             objA = null;
                             objB = null;
@@ -182,23 +182,23 @@ namespace PrineRen
                             objB = hit.rigidbody.gameObject;
                             if (objB != objA)
                             {
-                                SpringJoint hinge = objB.AddComponent<SpringJoint>();
+                                SpringJoint joint = objB.AddComponent<SpringJoint>();
 
-                                hinge.connectedBody = objA.GetComponent<Rigidbody>();
-                                hinge.spring = 25f;
-                                hinge.damper = 5f;
-                                hinge.tolerance = 0.025f;
-                                hinge.anchor = new Vector3(0, 0, 0);
+                                joint.connectedBody = objA.GetComponent<Rigidbody>();
+                                joint.spring = 25f;
+                                joint.damper = 5f;
+                                joint.tolerance = 0.025f;
+                                joint.anchor = new Vector3(0, 0, 0);
                                 // Both anchors are at the bodies' origins, so the spring pulls the
                                 // centres together and its rest length is set by Unity's default
                                 // minDistance and maxDistance.
-                                hinge.autoConfigureConnectedAnchor = false;
-                                hinge.connectedAnchor = new Vector3(0, 0, 0);
+                                joint.autoConfigureConnectedAnchor = false;
+                                joint.connectedAnchor = new Vector3(0, 0, 0);
 
-                                ToolGunLine LR = objB.AddComponent<ToolGunLine>();
-                                LR.objA = objA;
-                                LR.objB = objB;
-                                LR.mat = matspring;
+                                ToolGunLine line = objB.AddComponent<ToolGunLine>();
+                                line.objA = objA;
+                                line.objB = objB;
+                                line.mat = matspring;
                             }
                             objA = null;
                             objB = null;
