@@ -670,7 +670,7 @@ namespace PrineRen
                     bool seesTarget = false;
                     // The heading is captured before the PN turn. Comparing it after the turn
                     // gives the heading change for this frame, and that drives the induced drag.
-                    Vector3 combatForward = _tr.forward; // PN 转弯前的运动方向（用于 G 计算）
+                    Vector3 forwardBeforeTurn = _tr.forward; // PN 转弯前的运动方向（用于 G 计算）
 
                     if (mark != null)
                     {
@@ -754,7 +754,7 @@ namespace PrineRen
 
                     // ---------------- 能量消耗 ----------------
                     // 用转弯前后的飞行方向差计算等效过载
-                    float headingChange = Vector3.Angle(combatForward, _tr.forward); // degrees
+                    float headingChange = Vector3.Angle(forwardBeforeTurn, _tr.forward); // degrees
                     // This is the equivalent G from the heading change per frame. For example, 1°
                     // in 1/90 s at 150 m/s gives about 235 m/s², or 24 G.
                     float turnRateRad = headingChange * Mathf.Deg2Rad / dt;           // rad/s
