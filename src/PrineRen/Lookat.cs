@@ -43,10 +43,10 @@ namespace PrineRen
 			private void AxisLookAt(Transform tr_self, Vector3 lookPos, Vector3 directionAxis)
 			{
 				Quaternion rotation = tr_self.rotation;
-				Vector3 from = lookPos - tr_self.position;
-				Vector3 vector = tr_self.rotation * directionAxis;
-				Vector3 axis = Vector3.Cross(vector, from).normalized;
-				float angle = Vector3.Angle(vector, from);
+				Vector3 lookDir = lookPos - tr_self.position;
+				Vector3 axisDir = tr_self.rotation * directionAxis;
+				Vector3 axis = Vector3.Cross(axisDir, lookDir).normalized;
+				float angle = Vector3.Angle(axisDir, lookDir);
 				tr_self.rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 				// Roll is cleared so the marker and aim object only pitch and yaw.
 				tr_self.localEulerAngles = new Vector3(tr_self.localEulerAngles.x, tr_self.localEulerAngles.y, 0);
@@ -59,13 +59,13 @@ namespace PrineRen
 				if (objects.Length > 0)
 				{
 					result = objects[0].transform;
-					float num = Vector3.Distance(player.position, objects[0].transform.position);
+					float minimumDistance = Vector3.Distance(player.position, objects[0].transform.position);
 					for (int i = 1; i < objects.Length; i++)
 					{
-						float num2 = Vector3.Distance(player.position, objects[i].transform.position);
-						if (num > num2)
+						float dist = Vector3.Distance(player.position, objects[i].transform.position);
+						if (minimumDistance > dist)
 						{
-							num = num2;
+							minimumDistance = dist;
 							result = objects[i].transform;
 						}
 					}
