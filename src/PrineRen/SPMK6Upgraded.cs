@@ -330,10 +330,10 @@ namespace PrineRen
             //Get axis and angle
             var axis = Vector3.Cross(targetDir, lookDir).normalized; //找出垂直于两个向量的值
 
-            var radAngle = Vector3.Angle(targetDir, lookDir); //找出两个向量的夹角
+            var angle = Vector3.Angle(targetDir, lookDir); //找出两个向量的夹角
 
             //Rotate towards then change to local Euler
-            tr_self.rotation = Quaternion.AngleAxis(radAngle, axis) * oldRotation;//从self指向lookpos
+            tr_self.rotation = Quaternion.AngleAxis(angle, axis) * oldRotation;//从self指向lookpos
             tr_self.localEulerAngles = new Vector3(tr_self.localEulerAngles.x, tr_self.localEulerAngles.y, tr_self.localEulerAngles.z);
         }
 
