@@ -89,10 +89,10 @@ namespace PrineRen
 
             // Each target mark is detached and turned toward the player's head every physics step.
             // GM.CurrentPlayerBody is used here without the null check applied further down.
-            foreach (GameObject i in marks)
+            foreach (GameObject targetMark in marks)
             {
-                i.transform.SetParent(null);
-                AxisLookAt(i.transform, GM.CurrentPlayerBody.Head.position, Vector3.forward);
+                targetMark.transform.SetParent(null);
+                AxisLookAt(targetMark.transform, GM.CurrentPlayerBody.Head.position, Vector3.forward);
             }
 
             if (currentAI.Count > 0)
