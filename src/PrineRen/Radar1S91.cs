@@ -115,9 +115,9 @@ namespace PrineRen
             _fradar.localEulerAngles = new Vector3(localEuler.x, 0f, 0f);
             _fradarbase.localEulerAngles = new Vector3(0f, localEuler.y, 0f);
 
-            float rotY = _rotbase.localPosition.y;
+            float baseHeight = _rotbase.localPosition.y;
             // The fold flips to 271 degrees once the base has risen to 0.008 local units.
-            _radarfold.localEulerAngles = rotY < 0.008f ? ZERO_EULER : FOLD_UP;
+            _radarfold.localEulerAngles = baseHeight < 0.008f ? ZERO_EULER : FOLD_UP;
 
             // Cleanup runs before the nearest search so the search never sees entries that are
             // destroyed or out of range.
