@@ -15,9 +15,9 @@ public class GameObjectByButton : MonoBehaviour
     {
         if (Input.GetKeyDown(key))
         {
-            bool m_activeZero = target.activeSelf;
-            m_activeZero = !m_activeZero;
-            target.SetActive(m_activeZero);
+            bool active = target.activeSelf;
+            active = !active;
+            target.SetActive(active);
         }
     }
 }
