@@ -13,10 +13,10 @@ public class DemoRotation : MonoBehaviour
 
     private void Update()
     {
-        var test = BS.GetRandomRotation().normalized;
+        var direction = BS.GetRandomRotation().normalized;
 
         // LookRotation needs a nonzero direction.
-        if (test == Vector3.zero) return;
+        if (direction == Vector3.zero) return;
 
         // Turns only while more than about 11 degrees off the blended up, at most rotSpeed degrees
         // per second.
