@@ -4,7 +4,7 @@ using UnityEngine.PostProcessing;
 using UnityEngine.PostProcessing.Utilities;
 using Xunit;
 
-// Group B: liquid, bottle, foot-placement and post-processing scripts.
+// Tests of the liquid, bottle, foot-placement and post-processing scripts.
 public class LiquidAndFootTests : Scene
 {
     private static readonly Color Red = new Color(1f, 0f, 0f, 1f);

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
-// Group A: the plain Unity scripts.
+// Tests of the plain Unity sample scripts: camera, key toggle, scenes, rotation, wheels, forces.
 public class PlainUnityScriptsTests : Scene
 {
     [Fact]
