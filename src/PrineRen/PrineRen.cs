@@ -819,9 +819,9 @@ namespace PrineRen
                         // ---------------- 碰撞检测 ----------------
                         float stepDist = m_speed * dt + 0.5f;
                         RaycastHit hit;
-                        // With an empty layer mask, -5 clears only bit 2 and so hits every layer
-                        // except Ignore Raycast.
-                        int mask = lm.value != 0 ? lm.value : -5; // -5 = 避开 Ignore Raycast 层
+                        // With an empty layer mask, the default mask hits every layer except Ignore
+                        // Raycast.
+                        int mask = lm.value != 0 ? lm.value : Physics.DefaultRaycastLayers; // 避开 Ignore Raycast 层
                         if (Physics.Raycast(_tr.position, _tr.forward, out hit, stepDist, mask))
                         {
                             // Hits on the missile's own colliders are skipped so it does not
@@ -943,7 +943,7 @@ namespace PrineRen
             {
                 Vector3 motionDir = motion / motionDist;
                 RaycastHit hit;
-                int mask = lm.value != 0 ? lm.value : -5;
+                int mask = lm.value != 0 ? lm.value : Physics.DefaultRaycastLayers;
                 // Here the ray is cast before the move, along the real motion direction including
                 // the fall, so ground below is still detected.
                 if (Physics.Raycast(_tr.position, motionDir, out hit, motionDist + 0.5f, mask))

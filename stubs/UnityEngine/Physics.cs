@@ -478,7 +478,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        private const int DefaultRaycastLayers = ~(1 << 2);
+        public const int DefaultRaycastLayers = ~(1 << 2);
         private static readonly HashSet<KeyValuePair<Collider, Collider>> s_ignored = new HashSet<KeyValuePair<Collider, Collider>>();
 
         public static Vector3 gravity
