@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using BepInEx;
-using FistVR;
 using Random = UnityEngine.Random;
 using BepInEx.Configuration;
 using HarmonyLib;

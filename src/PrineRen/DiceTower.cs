@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using BepInEx;
-using FistVR;
 using Random = UnityEngine.Random;
 using BepInEx.Configuration;
 using HarmonyLib;

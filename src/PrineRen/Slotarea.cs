@@ -2,7 +2,6 @@ using FistVR;
 using UnityEngine;
 using UnityEngine.UI;
 using BepInEx;
-using FistVR;
 using Random = UnityEngine.Random;
 using BepInEx.Configuration;
 using HarmonyLib;
