@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Tests for the food, drink, health and prop scripts.
+// Tests of the food, drink, health and prop scripts.
 public class FoodAndPropsTests : Scene
 {
     // The mouth point the foods use: 0.2 below the head (at 0, 1.7, 0) along its up axis.

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using UObject = UnityEngine.Object;
 
-// Magazines, chambers, feeding and rangefinders.
+// Tests of the magazine, chamber, feeding and rangefinder scripts.
 public class MagazinesAndChambersTests : Scene
 {
     private const FireArmRoundClass A = FireArmRoundClass.FMJ30_S;

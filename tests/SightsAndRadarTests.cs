@@ -4,7 +4,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Sights, radar, the 2K11 launcher and the tool gun.
+// Tests of the sights, radar, the 2K11 launcher and the tool gun.
 public class SightsAndRadarTests : Scene
 {
     private static T At<T>(string name, Vector3 position) where T : Component

@@ -6,7 +6,7 @@ using ToxicGasFramework;
 using UnityEngine;
 using Xunit;
 
-// Worn gear, attachments, hands and the player.
+// Tests of the worn gear, attachment, hand and player scripts.
 public class WornGearTests : Scene
 {
     private static T New<T>(string name = null) where T : Component
