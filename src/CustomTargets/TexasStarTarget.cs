@@ -107,9 +107,9 @@ namespace CustomTargets
                 }
                 else
                 {
-                    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.BulletHolePrefabs[UnityEngine.Random.Range(0, this.BulletHolePrefabs.Length)], position, Quaternion.LookRotation(dam.hitNormal, UnityEngine.Random.onUnitSphere));
-                    gameObject.transform.SetParent(base.transform);
-                    this.m_currentHoles.Add(gameObject);
+                    GameObject hole = UnityEngine.Object.Instantiate<GameObject>(this.BulletHolePrefabs[UnityEngine.Random.Range(0, this.BulletHolePrefabs.Length)], position, Quaternion.LookRotation(dam.hitNormal, UnityEngine.Random.onUnitSphere));
+                    hole.transform.SetParent(base.transform);
+                    this.m_currentHoles.Add(hole);
                 }
             }
             this.PlayHitSound(1f);

@@ -55,7 +55,7 @@ namespace PrineRen
         {
             // OnDestroy removes this handler. A new delegate instance with the same target and
             // method counts as equal, so the removal matches.
-            GM.CurrentSceneSettings.PlayerTookDamageEvent += new FVRSceneSettings.PlayerTookDamage(this.OnPlayerHit);
+            GM.CurrentSceneSettings.PlayerTookDamageEvent += this.OnPlayerHit;
         }
         void Start()
         {
@@ -211,7 +211,7 @@ namespace PrineRen
 
         private void OnDestroy()
         {
-            GM.CurrentSceneSettings.PlayerTookDamageEvent -= new FVRSceneSettings.PlayerTookDamage(this.OnPlayerHit);
+            GM.CurrentSceneSettings.PlayerTookDamageEvent -= this.OnPlayerHit;
         }
     }
 }
