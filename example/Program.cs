@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-// The host's part for one job: a GameObjectByButton, built as the game builds it from a prefab,
+// The host's part for one script: a GameObjectByButton, built as the game builds it from a prefab,
 // flips its target each time the player presses the key.
 public static class Program
 {
